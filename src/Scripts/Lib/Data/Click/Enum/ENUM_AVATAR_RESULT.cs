@@ -1,0 +1,9 @@
+public enum ENUM_AVATAR_RESULT
+{
+	eResult_Failed,
+	eResult_Camera,
+	eResult_Picture,
+	eResult_Cancel,
+	eResult_Success,
+	eResult_Finish,
+}

@@ -1,0 +1,6 @@
+public enum EPROXYTYPE
+{
+	ProxyPlayer,
+	ProxyGame,
+	ProxyNetData,
+}

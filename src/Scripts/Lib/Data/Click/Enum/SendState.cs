@@ -1,0 +1,6 @@
+internal enum SendState
+{
+	None,
+	Failed,
+	Success,
+}

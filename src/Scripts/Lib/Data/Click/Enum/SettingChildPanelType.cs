@@ -1,0 +1,10 @@
+public enum SettingChildPanelType
+{
+	None,
+	PersonCenter,
+	AboutUs,
+	FeedBack,
+	Setting,
+	RecFriend,
+	RecApp,
+}

@@ -1,0 +1,7 @@
+namespace UnityFramework{
+	public enum EHTTPACTIONHANDLETYPE
+	{
+		StringValue,
+		LoadFile,
+	}
+}

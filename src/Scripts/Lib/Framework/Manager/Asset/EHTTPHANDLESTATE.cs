@@ -1,0 +1,10 @@
+namespace UnityFramework {
+	public enum EHTTPHANDLESTATE
+	{
+		wait = 0,
+		prepare,
+		loading,
+		success,
+		fail,
+	}
+}

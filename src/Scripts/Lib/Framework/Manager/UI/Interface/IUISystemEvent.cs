@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UnityFramework
+{
+	public interface IUISystemEvent
+	{
+		void OnBackPressed();
+	}
+}

@@ -1,0 +1,8 @@
+namespace UnityFramework {
+	public enum QualitySettingCustom
+	{
+		FAST,
+		NORMAL,
+		GOOD
+	}
+}

@@ -1,0 +1,7 @@
+namespace UnityFramework {
+	public enum UIDestroyType
+	{
+		Destory = 0,
+		Hide,
+	}
+}

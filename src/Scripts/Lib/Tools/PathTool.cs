@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UnityFramework
+{
+	public class PathTool
+	{
+		public PathTool()
+		{
+		}
+	}
+}
