@@ -1,0 +1,348 @@
+// Stand-in for DOTween (DG.Tweening): Tween, Tweener, Sequence, advanced on the game clock by the frames.
+using System;
+using System.Collections.Generic;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+
+    public enum LoopType
+    {
+        Restart,
+        Yoyo,
+        Incremental
+    }
+
+    public enum RotateMode
+    {
+        Fast,
+        FastBeyond360,
+        WorldAxisAdd,
+        LocalAxisAdd
+    }
+
+    public abstract class Tween
+    {
+        public object id;
+
+        public object target;
+
+        internal float delay;
+        internal float duration;
+        internal int loops = 1;
+        internal LoopType loopType = LoopType.Restart;
+        internal Ease easeType = Ease.OutQuad;
+        internal bool isPlaying = true;
+        internal bool active = true;
+        internal bool isSequenced;
+        internal bool startupDone;
+        internal bool isComplete;
+        internal TweenCallback onStart;
+        internal TweenCallback onUpdate;
+        internal TweenCallback onComplete;
+
+        private float _delayElapsed;
+        private float _elapsed;
+
+        // Length of the tween inside a sequence (its loops; an endless one counts once there).
+        internal float LoopedDuration
+        {
+            get
+            {
+                return duration * (loops < 0 ? 1 : loops);
+            }
+        }
+
+        internal bool TargetGone()
+        {
+            UnityEngine.Object unityObject = target as UnityEngine.Object;
+            return target != null && unityObject == null;
+        }
+
+        internal virtual bool AnyTargetGone()
+        {
+            return TargetGone();
+        }
+
+        internal void Advance(float deltaTime)
+        {
+            if (_delayElapsed < delay)
+            {
+                _delayElapsed += deltaTime;
+                if (_delayElapsed < delay)
+                {
+                    return;
+                }
+                deltaTime = _delayElapsed - delay;
+            }
+            _elapsed += deltaTime;
+            Goto(_elapsed, loops < 0);
+        }
+
+        internal void Goto(float elapsed, bool endless)
+        {
+            if (!startupDone)
+            {
+                startupDone = true;
+                Startup();
+                if (onStart != null)
+                {
+                    onStart();
+                }
+            }
+            float total = endless ? float.PositiveInfinity : LoopedDuration;
+            bool completed = elapsed >= total;
+            int loop;
+            float position;
+            if (completed)
+            {
+                loop = Math.Max(0, (endless ? 1 : Math.Max(loops, 1)) - 1);
+                position = duration;
+            }
+            else if (duration > 0f)
+            {
+                loop = (int)(elapsed / duration);
+                position = elapsed - loop * duration;
+            }
+            else
+            {
+                loop = 0;
+                position = 0f;
+            }
+            if (loopType == LoopType.Yoyo && loop % 2 == 1)
+            {
+                position = duration - position;
+            }
+            ApplyAt(position, loop);
+            if (onUpdate != null)
+            {
+                onUpdate();
+            }
+            if (completed && !isComplete)
+            {
+                isComplete = true;
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
+            }
+        }
+
+        internal void Complete()
+        {
+            if (active && !isComplete && loops >= 0)
+            {
+                Goto(LoopedDuration, false);
+            }
+        }
+
+        internal float Eased(float position)
+        {
+            return duration > 0f ? EaseCurve.Evaluate(easeType, position / duration) : 1f;
+        }
+
+        internal virtual void MarkKilled()
+        {
+            active = false;
+        }
+
+        protected abstract void Startup();
+
+        internal abstract void ApplyAt(float position, int loop);
+
+        // Back to the start values, without callbacks (a sequence restarting a loop).
+        internal virtual void Rewind()
+        {
+            if (startupDone)
+            {
+                ApplyAt(0f, 0);
+            }
+            isComplete = false;
+        }
+    }
+
+    public class Tweener : Tween
+    {
+        private readonly Action _startup;
+        private readonly Action<float> _apply;
+
+        internal Tweener(object target, float duration, Action startup, Action<float> apply)
+        {
+            this.target = target;
+            this.duration = duration;
+            _startup = startup;
+            _apply = apply;
+            TweenManager.Add(this);
+        }
+
+        protected override void Startup()
+        {
+            _startup();
+        }
+
+        internal override void ApplyAt(float position, int loop)
+        {
+            _apply(Eased(position));
+        }
+    }
+
+    public sealed class Sequence : Tween
+    {
+        private sealed class Item
+        {
+            public float Start;
+            public Tween Tween;
+
+            public float End
+            {
+                get
+                {
+                    return Start + Tween.LoopedDuration;
+                }
+            }
+        }
+
+        // A callback placed on the sequence's timeline.
+        private sealed class CallbackTween : Tween
+        {
+            internal CallbackTween(TweenCallback callback)
+            {
+                onComplete = callback;
+            }
+
+            protected override void Startup()
+            {
+            }
+
+            internal override void ApplyAt(float position, int loop)
+            {
+            }
+        }
+
+        private readonly List<Item> _items = new List<Item>();
+        private float _lastStart;
+        private float _position;
+        private int _loop;
+
+        internal Sequence()
+        {
+            easeType = Ease.Linear;
+            TweenManager.Add(this);
+        }
+
+        internal void InsertTween(float atPosition, Tween tween)
+        {
+            tween.isSequenced = true;
+            tween.isPlaying = true;
+            float start = atPosition + tween.delay;
+            tween.delay = 0f;
+            int index = _items.FindLastIndex(i => i.Start <= start) + 1;
+            _items.Insert(index, new Item { Start = start, Tween = tween });
+            _lastStart = atPosition;
+            duration = Math.Max(duration, start + tween.LoopedDuration);
+        }
+
+        internal void AppendTween(Tween tween)
+        {
+            InsertTween(duration, tween);
+        }
+
+        internal void JoinTween(Tween tween)
+        {
+            InsertTween(_lastStart, tween);
+        }
+
+        internal void AddInterval(float interval)
+        {
+            _lastStart = duration;
+            duration += interval;
+        }
+
+        internal void AddCallback(TweenCallback callback)
+        {
+            InsertTween(duration, new CallbackTween(callback));
+        }
+
+        internal override bool AnyTargetGone()
+        {
+            foreach (Item item in _items)
+            {
+                if (item.Tween.AnyTargetGone())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        internal override void MarkKilled()
+        {
+            base.MarkKilled();
+            foreach (Item item in _items)
+            {
+                item.Tween.MarkKilled();
+            }
+        }
+
+        protected override void Startup()
+        {
+        }
+
+        internal override void ApplyAt(float position, int loop)
+        {
+            float eased = Eased(position) * duration;
+            if (loop != _loop)
+            {
+                if (loopType == LoopType.Yoyo)
+                {
+                    Run(loop % 2 == 1 ? duration : 0f);
+                }
+                else
+                {
+                    Run(duration);
+                    Rewind();
+                }
+                _loop = loop;
+            }
+            Run(eased);
+        }
+
+        internal override void Rewind()
+        {
+            for (int i = _items.Count - 1; i >= 0; i--)
+            {
+                _items[i].Tween.Rewind();
+            }
+            _position = 0f;
+            isComplete = false;
+        }
+
+        private void Run(float to)
+        {
+            if (to >= _position)
+            {
+                foreach (Item item in _items)
+                {
+                    if (to >= item.Start && !item.Tween.isComplete && item.Tween.active)
+                    {
+                        item.Tween.Goto(Math.Min(to - item.Start, item.Tween.LoopedDuration), false);
+                    }
+                }
+            }
+            else
+            {
+                for (int i = _items.Count - 1; i >= 0; i--)
+                {
+                    Item item = _items[i];
+                    if (item.Start < _position && item.Tween.startupDone && item.Tween.active)
+                    {
+                        float local = Math.Max(0f, Math.Min(to - item.Start, item.Tween.LoopedDuration));
+                        item.Tween.ApplyAt(Math.Min(local, item.Tween.duration), 0);
+                        item.Tween.isComplete = local >= item.Tween.LoopedDuration;
+                    }
+                }
+            }
+            _position = to;
+        }
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for the ShareSDK Unity plugin (cn.sharesdk.unity3d): a share is printed and answered with success
+// on the next frame through shareHandler, as the phone's SDK calls back.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace cn.sharesdk.unity3d
+{
+    public enum PlatformType
+    {
+        SinaWeibo = 1,
+        QZone = 6,
+        WeChat = 22,
+        WeChatMoments = 23,
+        QQ = 24
+    }
+
+    public enum ResponseState
+    {
+        Begin = 0,
+        Success = 1,
+        Fail = 2,
+        Cancel = 3
+    }
+
+    public class ContentType
+    {
+        public const int Auto = 0;
+        public const int Text = 1;
+        public const int Image = 2;
+        public const int Webpage = 4;
+    }
+
+    public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
+
+    public class ShareContent
+    {
+        private readonly Dictionary<string, object> _fields = new Dictionary<string, object>();
+
+        internal string Get(string key)
+        {
+            object value;
+            return _fields.TryGetValue(key, out value) && value != null ? value.ToString() : null;
+        }
+
+        public void SetText(string text)
+        {
+            _fields["text"] = text;
+        }
+
+        public void SetTitle(string title)
+        {
+            _fields["title"] = title;
+        }
+
+        public void SetTitleUrl(string titleUrl)
+        {
+            _fields["titleUrl"] = titleUrl;
+        }
+
+        public void SetUrl(string url)
+        {
+            _fields["url"] = url;
+        }
+
+        public void SetImagePath(string imagePath)
+        {
+            _fields["imagePath"] = imagePath;
+        }
+
+        public void SetImageUrl(string imageUrl)
+        {
+            _fields["imageUrl"] = imageUrl;
+        }
+
+        public void SetSite(string site)
+        {
+            _fields["site"] = site;
+        }
+
+        public void SetSiteUrl(string siteUrl)
+        {
+            _fields["siteUrl"] = siteUrl;
+        }
+
+        public void SetShareType(int shareType)
+        {
+            _fields["type"] = shareType;
+        }
+    }
+
+    public class ShareSDK : MonoBehaviour
+    {
+        public EventHandler shareHandler;
+
+        private int _reqID;
+
+        public int ShareContent(PlatformType platform, ShareContent content)
+        {
+            int reqID = ++_reqID;
+            List<string> parts = new List<string> { "[share] " + platform };
+            foreach (string part in new[] { content.Get("title") ?? content.Get("text"), content.Get("url") ?? content.Get("titleUrl"), content.Get("imagePath") ?? content.Get("imageUrl") })
+            {
+                if (!string.IsNullOrEmpty(part))
+                {
+                    parts.Add(part);
+                }
+            }
+            Console.WriteLine(string.Join(" ", parts.ToArray()));
+
+            int frame = Time.frameCount;
+            Action<float> answer = null;
+            answer = deltaTime =>
+            {
+                if (Time.frameCount <= frame)
+                {
+                    return;
+                }
+                Player.Updated -= answer;
+                if (shareHandler != null)
+                {
+                    shareHandler(reqID, ResponseState.Success, platform, new Hashtable());
+                }
+            };
+            Player.Updated += answer;
+            return reqID;
+        }
+    }
+}

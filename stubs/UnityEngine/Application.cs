@@ -1,0 +1,152 @@
+// Stand-in for Unity's UnityEngine.Application: paths under the repository, an Android phone on wifi.
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public enum SystemLanguage
+    {
+        Chinese = 6,
+        English = 10,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41,
+        Unknown = 42
+    }
+
+    public static class Application
+    {
+        private static string _root;
+        private static string _persistent;
+        private static string _version;
+
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isMobilePlatform => true;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isFocused { get; internal set; } = true;
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
+        public static string identifier => "com.game.cake";
+        public static string productName => "猫小帅做蛋糕";
+        public static string companyName => string.Empty;
+        public static bool isQuitRequested { get; private set; }
+
+        public static event Action quitting;
+
+        /// <summary>The first ancestor of the current or assembly directory that holds src/Assets.</summary>
+        internal static string RootPath
+        {
+            get
+            {
+                if (_root == null)
+                {
+                    _root = FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(AppDomain.CurrentDomain.BaseDirectory)
+                        ?? FindRoot(Path.GetDirectoryName(typeof(Application).Assembly.Location)) ?? Directory.GetCurrentDirectory();
+                }
+                return _root;
+            }
+        }
+
+        private static string FindRoot(string dir)
+        {
+            for (DirectoryInfo d = string.IsNullOrEmpty(dir) ? null : new DirectoryInfo(dir); d != null; d = d.Parent)
+            {
+                if (Directory.Exists(Path.Combine(d.FullName, "src", "Assets")))
+                {
+                    return d.FullName;
+                }
+            }
+            return null;
+        }
+
+        public static string dataPath => RootPath.Replace('\\', '/') + "/src/Assets";
+        public static string streamingAssetsPath => dataPath + "/StreamingAssets";
+        public static string temporaryCachePath => persistentDataPath + "/cache";
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (_persistent == null)
+                {
+                    string dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
+                    if (string.IsNullOrEmpty(dir))
+                    {
+                        dir = Path.Combine(RootPath, "save");
+                    }
+                    Directory.CreateDirectory(dir);
+                    _persistent = Path.GetFullPath(dir).Replace('\\', '/');
+                }
+                return _persistent;
+            }
+        }
+
+        /// <summary>The player's version: "Version" of StreamingAssets/config.json, as the build's settings would give it.</summary>
+        public static string version
+        {
+            get
+            {
+                if (_version == null)
+                {
+                    _version = string.Empty;
+                    try
+                    {
+                        string file = Path.Combine(streamingAssetsPath, "config.json");
+                        if (File.Exists(file))
+                        {
+                            JObject config = JObject.Parse(File.ReadAllText(file));
+                            JToken v = config["Version"] ?? config["version"];
+                            _version = v != null ? v.ToString() : string.Empty;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                return _version;
+            }
+        }
+
+        public static void Quit()
+        {
+            isQuitRequested = true;
+            quitting?.Invoke();
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("[phone] OpenURL(" + url + ")");
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier => Environment.MachineName;
+        public static string deviceModel => "Android Phone";
+        public static string deviceName => Environment.MachineName;
+        public static string operatingSystem => "Android OS";
+        public static int systemMemorySize => 2048;
+    }
+}

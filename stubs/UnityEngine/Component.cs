@@ -1,0 +1,160 @@
+// Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+        internal bool _awoken;
+        internal bool _started;
+        internal bool _enableNotified;
+
+        public Component()
+        {
+            _gameObject = SceneGraph.Constructing;
+        }
+
+        public GameObject gameObject => _gameObject;
+        public Transform transform => _gameObject?._transform;
+
+        public override string name
+        {
+            get { return (object)_gameObject != null ? _gameObject.name : base.name; }
+            set
+            {
+                if ((object)_gameObject != null)
+                {
+                    _gameObject.name = value;
+                }
+            }
+        }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public bool CompareTag(string tag) => _gameObject.CompareTag(tag);
+
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+        public Component GetComponent(string type) => _gameObject.GetComponent(type);
+        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type) => _gameObject.GetComponentInChildren(type);
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
+        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.SendMessageUpwards(methodName, value, options);
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value)
+                {
+                    return;
+                }
+                _enabled = value;
+                SceneGraph.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => _enabled && !_destroyed && (object)_gameObject != null && _gameObject._inScene && _gameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Coroutines.Start(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            IEnumerator routine = Coroutines.CallByName(this, methodName, value);
+            return routine == null ? null : Coroutines.Start(this, routine, methodName);
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            Coroutines.Stop(this, c => c.Root == routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            Coroutines.Stop(this, c => c == routine);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Coroutines.Stop(this, c => c.MethodName == methodName);
+        }
+
+        public void StopAllCoroutines()
+        {
+            Coroutines.Stop(this, c => true);
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            Invokes.Add(this, methodName, time, -1f);
+        }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            Invokes.Add(this, methodName, time, repeatRate);
+        }
+
+        public void CancelInvoke()
+        {
+            Invokes.Cancel(this, null);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Invokes.Cancel(this, methodName);
+        }
+
+        public bool IsInvoking()
+        {
+            return Invokes.IsInvoking(this, null);
+        }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Invokes.IsInvoking(this, methodName);
+        }
+    }
+}

@@ -1,0 +1,69 @@
+// Stand-in for Unity's UnityEngine.Debug: one line on standard output per message.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static bool isDebugBuild => false;
+
+        public static void Log(object message) => Write(ToText(message));
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Write("WARNING: " + ToText(message));
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogError(object message) => Write("ERROR: " + ToText(message));
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+
+        public static void LogException(Exception exception)
+        {
+            string where = string.Empty;
+            if (exception.StackTrace != null)
+            {
+                string first = exception.StackTrace.Split('\n')[0].Trim();
+                where = " (" + first + ")";
+            }
+            Write("ERROR: " + exception.GetType().Name + ": " + exception.Message + where);
+        }
+
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+
+        public static void Assert(bool condition)
+        {
+            if (!condition)
+            {
+                LogError("Assertion failed");
+            }
+        }
+
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition)
+            {
+                LogError(message);
+            }
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end)
+        {
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
+        {
+        }
+
+        private static string ToText(object message) => message == null ? "Null" : message.ToString();
+
+        private static void Write(string line)
+        {
+            Console.Out.WriteLine(line);
+            Console.Out.Flush();
+        }
+    }
+}

@@ -1,0 +1,226 @@
+// Stand-in for Unity's UnityEngine.Input: one pointer (mouse and first touch) and keys, fed by the player.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        A = 97,
+        B = 98,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        G = 103,
+        H = 104,
+        I = 105,
+        J = 106,
+        K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
+        O = 111,
+        P = 112,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        U = 117,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        Delete = 127,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Home = 278,
+        F1 = 282,
+        F2 = 283,
+        F3 = 284,
+        F4 = 285,
+        F5 = 286,
+        Menu = 319,
+        Mouse0 = 323,
+        Mouse1 = 324
+    }
+
+    public static class Input
+    {
+        internal enum Kind
+        {
+            Down,
+            Move,
+            Up,
+            Key
+        }
+
+        internal struct Event
+        {
+            internal Kind Kind;
+            internal Vector2 Position;
+            internal KeyCode Key;
+        }
+
+        private static readonly Queue<Event> _queue = new Queue<Event>();
+        private static bool _pressed;
+        private static bool _down;
+        private static bool _up;
+        private static bool _moved;
+        private static Vector2 _position;
+        private static Vector2 _delta;
+        private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
+
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool touchSupported => true;
+        public static bool mousePresent => false;
+        public static Vector3 mousePosition => new Vector3(_position.x, _position.y, 0f);
+        public static bool anyKey => _pressed || _keysHeld.Count > 0;
+        public static bool anyKeyDown => _down || _keysDown.Count > 0;
+
+        public static int touchCount => _pressed || _up ? 1 : 0;
+
+        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+
+        public static Touch GetTouch(int index)
+        {
+            if (index >= touchCount)
+            {
+                throw new UnityException("Index out of bounds.");
+            }
+            TouchPhase phase = _down ? TouchPhase.Began : _up ? TouchPhase.Ended : _moved ? TouchPhase.Moved : TouchPhase.Stationary;
+            return new Touch
+            {
+                fingerId = 0,
+                position = _position,
+                rawPosition = _position,
+                deltaPosition = _delta,
+                deltaTime = Time.deltaTime,
+                tapCount = 1,
+                phase = phase
+            };
+        }
+
+        public static bool GetMouseButton(int button) => button == 0 && _pressed;
+        public static bool GetMouseButtonDown(int button) => button == 0 && _down;
+        public static bool GetMouseButtonUp(int button) => button == 0 && _up;
+
+        public static bool GetKey(KeyCode key) => _keysHeld.Contains(key) || (key == KeyCode.Mouse0 && _pressed);
+        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key) || (key == KeyCode.Mouse0 && _down);
+        public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key) || (key == KeyCode.Mouse0 && _up);
+
+        public static float GetAxis(string axisName) => 0f;
+
+        internal static void Enqueue(Event e)
+        {
+            _queue.Enqueue(e);
+        }
+
+        /// <summary>Takes this frame's input from the queue: at most one press and one release, and not both.</summary>
+        internal static void NextFrame()
+        {
+            _down = false;
+            _up = false;
+            _moved = false;
+            _delta = Vector2.zero;
+            _keysUp.Clear();
+            foreach (KeyCode k in _keysDown)
+            {
+                _keysUp.Add(k);
+                _keysHeld.Remove(k);
+            }
+            _keysDown.Clear();
+            bool pointerChanged = false;
+            while (_queue.Count > 0)
+            {
+                Event e = _queue.Peek();
+                if (e.Kind == Kind.Key)
+                {
+                    if (_keysDown.Contains(e.Key) || _keysUp.Contains(e.Key))
+                    {
+                        break;
+                    }
+                    _keysDown.Add(e.Key);
+                    _keysHeld.Add(e.Key);
+                }
+                else if (e.Kind == Kind.Down)
+                {
+                    if (pointerChanged || _pressed)
+                    {
+                        break;
+                    }
+                    _pressed = true;
+                    _down = true;
+                    pointerChanged = true;
+                    _position = e.Position;
+                }
+                else if (e.Kind == Kind.Move)
+                {
+                    if (_down || _up || _moved)
+                    {
+                        break;
+                    }
+                    _delta = e.Position - _position;
+                    _position = e.Position;
+                    _moved = true;
+                }
+                else
+                {
+                    if (pointerChanged || !_pressed)
+                    {
+                        if (!_pressed)
+                        {
+                            _queue.Dequeue();
+                            continue;
+                        }
+                        break;
+                    }
+                    _pressed = false;
+                    _up = true;
+                    pointerChanged = true;
+                }
+                _queue.Dequeue();
+            }
+        }
+    }
+}

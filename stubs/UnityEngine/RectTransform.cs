@@ -1,0 +1,211 @@
+// Stand-in for Unity's UnityEngine.RectTransform (anchors, pivot and size against the parent's rect).
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+        private Vector2 _sizeDelta = new Vector2(100f, 100f);
+
+        public enum Axis
+        {
+            Horizontal = 0,
+            Vertical = 1
+        }
+
+        public enum Edge
+        {
+            Left = 0,
+            Right = 1,
+            Top = 2,
+            Bottom = 3
+        }
+
+        public Vector2 anchorMin
+        {
+            get { return _anchorMin; }
+            set { Vector2 p = anchoredPosition; _anchorMin = value; anchoredPosition = p; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return _anchorMax; }
+            set { Vector2 p = anchoredPosition; _anchorMax = value; anchoredPosition = p; }
+        }
+
+        public Vector2 pivot
+        {
+            get { return _pivot; }
+            set { Vector2 p = anchoredPosition; _pivot = value; anchoredPosition = p; }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { return _sizeDelta; }
+            set { _sizeDelta = value; }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get
+            {
+                Vector2 r = AnchorReference();
+                return new Vector2(_localPosition.x - r.x, _localPosition.y - r.y);
+            }
+            set
+            {
+                Vector2 r = AnchorReference();
+                localPosition = new Vector3(r.x + value.x, r.y + value.y, _localPosition.z);
+            }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { Vector2 p = anchoredPosition; return new Vector3(p.x, p.y, _localPosition.z); }
+            set { anchoredPosition = value; localPosition = new Vector3(_localPosition.x, _localPosition.y, value.z); }
+        }
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                _sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                _sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, _pivot);
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = Size();
+                return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        private Vector2 Size()
+        {
+            Canvas canvas = (object)_gameObject != null ? _gameObject.GetComponent<Canvas>() : null;
+            if (canvas != null && canvas.isRootCanvas && canvas.renderMode != RenderMode.WorldSpace)
+            {
+                float s = canvas.scaleFactor == 0f ? 1f : canvas.scaleFactor;
+                return new Vector2(Screen.width / s, Screen.height / s);
+            }
+            Vector2 parentSize = ParentRect().size;
+            return Vector2.Scale(parentSize, _anchorMax - _anchorMin) + _sizeDelta;
+        }
+
+        private Rect ParentRect()
+        {
+            return _parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
+        }
+
+        private Vector2 AnchorReference()
+        {
+            Rect pr = ParentRect();
+            Vector2 anchor = new Vector2(Mathf.LerpUnclamped(_anchorMin.x, _anchorMax.x, _pivot.x), Mathf.LerpUnclamped(_anchorMin.y, _anchorMax.y, _pivot.y));
+            return pr.min + Vector2.Scale(anchor, pr.size);
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 parentSize = ParentRect().size;
+            int i = (int)axis;
+            Vector2 d = _sizeDelta;
+            d[i] = size - parentSize[i] * (_anchorMax[i] - _anchorMin[i]);
+            _sizeDelta = d;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float anchor = end ? 1f : 0f;
+            Vector2 min = _anchorMin, max = _anchorMax;
+            min[axis] = anchor;
+            max[axis] = anchor;
+            _anchorMin = min;
+            _anchorMax = max;
+            Vector2 d = _sizeDelta;
+            d[axis] = size;
+            _sizeDelta = d;
+            Vector2 p = anchoredPosition;
+            p[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
+            anchoredPosition = p;
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            for (int i = 0; i < 4; i++)
+            {
+                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+            }
+        }
+
+        internal void CopyRectFrom(RectTransform other)
+        {
+            _anchorMin = other._anchorMin;
+            _anchorMax = other._anchorMax;
+            _pivot = other._pivot;
+            _sizeDelta = other._sizeDelta;
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
+        {
+            return RectangleContainsScreenPoint(rect, screenPoint, null);
+        }
+
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            Vector2 local;
+            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
+        }
+
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, Vector3.Dot(rect.position - cam.transform.position, cam.transform.forward)));
+            localPoint = rect.InverseTransformPoint(world);
+            return true;
+        }
+
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            Vector2 local;
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local);
+            worldPoint = rect.TransformPoint(local);
+            return true;
+        }
+
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+        }
+    }
+}

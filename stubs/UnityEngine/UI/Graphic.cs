@@ -1,0 +1,24 @@
+// Stand-in for Unity's UnityEngine.UI.Graphic / MaskableGraphic (no drawing: colour and hit flag kept).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+
+        public bool raycastTarget = true;
+
+        public RectTransform rectTransform
+        {
+            get
+            {
+                return transform as RectTransform ?? GetComponent<RectTransform>();
+            }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.UI.Text: keeps the string and its settings.
+namespace UnityEngine.UI
+{
+    public class Text : MaskableGraphic
+    {
+        [SerializeField]
+        private string _text = string.Empty;
+
+        public int fontSize = 14;
+
+        public FontStyle fontStyle = FontStyle.Normal;
+
+        public TextAnchor alignment = TextAnchor.UpperLeft;
+
+        public HorizontalWrapMode horizontalOverflow = HorizontalWrapMode.Wrap;
+
+        public string text
+        {
+            get
+            {
+                return _text;
+            }
+            set
+            {
+                _text = value ?? string.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+// Stand-in for Vectrosity's VectorLine: keeps the line's points and settings; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Vectrosity
+{
+    public enum LineType
+    {
+        Continuous,
+        Discrete,
+        Points
+    }
+
+    public class VectorLine
+    {
+        public VectorLine(string name, List<Vector2> points, Texture texture, float width, LineType lineType)
+        {
+            this.name = name;
+            points2 = points;
+            this.texture = texture;
+            lineWidth = width;
+            this.lineType = lineType;
+            color = Color.white;
+        }
+
+        public string name;
+
+        public List<Vector2> points2;
+
+        public Texture texture;
+
+        public float lineWidth;
+
+        public LineType lineType;
+
+        public Color color;
+
+        // Puts `segments` points (one more for a joined line) on a circle, from `index` on.
+        public void MakeCircle(Vector2 origin, float radius, int segments, int index)
+        {
+            int count = lineType == LineType.Points ? segments : segments + 1;
+            while (points2.Count < index + count)
+            {
+                points2.Add(Vector2.zero);
+            }
+            for (int i = 0; i < count; i++)
+            {
+                double angle = 2 * Math.PI * i / segments;
+                points2[index + i] = new Vector2(origin.x + radius * (float)Math.Sin(angle), origin.y + radius * (float)Math.Cos(angle));
+            }
+        }
+
+        public void Draw()
+        {
+        }
+
+        public static void Destroy(ref VectorLine line)
+        {
+            line = null;
+        }
+    }
+}
