@@ -9,7 +9,6 @@ namespace cn.sharesdk.unity3d
 {
     public enum PlatformType
     {
-        SinaWeibo = 1,
         QZone = 6,
         WeChat = 22,
         WeChatMoments = 23,
@@ -26,8 +25,6 @@ namespace cn.sharesdk.unity3d
 
     public class ContentType
     {
-        public const int Auto = 0;
-        public const int Text = 1;
         public const int Image = 2;
         public const int Webpage = 4;
     }
@@ -54,11 +51,6 @@ namespace cn.sharesdk.unity3d
             _fields["title"] = title;
         }
 
-        public void SetTitleUrl(string titleUrl)
-        {
-            _fields["titleUrl"] = titleUrl;
-        }
-
         public void SetUrl(string url)
         {
             _fields["url"] = url;
@@ -72,16 +64,6 @@ namespace cn.sharesdk.unity3d
         public void SetImageUrl(string imageUrl)
         {
             _fields["imageUrl"] = imageUrl;
-        }
-
-        public void SetSite(string site)
-        {
-            _fields["site"] = site;
-        }
-
-        public void SetSiteUrl(string siteUrl)
-        {
-            _fields["siteUrl"] = siteUrl;
         }
 
         public void SetShareType(int shareType)
@@ -100,7 +82,7 @@ namespace cn.sharesdk.unity3d
         {
             int reqID = ++_reqID;
             List<string> parts = new List<string> { "[share] " + platform };
-            foreach (string part in new[] { content.Get("title") ?? content.Get("text"), content.Get("url") ?? content.Get("titleUrl"), content.Get("imagePath") ?? content.Get("imageUrl") })
+            foreach (string part in new[] { content.Get("title") ?? content.Get("text"), content.Get("url"), content.Get("imagePath") ?? content.Get("imageUrl") })
             {
                 if (!string.IsNullOrEmpty(part))
                 {

@@ -206,7 +206,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    if (pointerChanged || !_pressed)
+                    if (pointerChanged || _moved || !_pressed)
                     {
                         if (!_pressed)
                         {

@@ -123,6 +123,10 @@ namespace UnityEngine
                 }
                 return go._transform;
             }
+            if (type.Namespace != null && type.Namespace.StartsWith("UnityEngine.UI"))
+            {
+                MakeRect(go);
+            }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })

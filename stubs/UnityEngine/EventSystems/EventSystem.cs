@@ -1,11 +1,10 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: there is no UI raycaster here, so whether the
-// pointer is over a UI object is what the player last reported through SetPointerOverGameObject.
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: made on first use; whether the pointer is over a
+// UI object is found by casting it against the UI (PointerInput).
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
         private static EventSystem _current;
-        private static bool _pointerOverGameObject;
 
         public static EventSystem current
         {
@@ -19,19 +18,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public static void SetPointerOverGameObject(bool value)
-        {
-            _pointerOverGameObject = value;
-        }
-
         public bool IsPointerOverGameObject()
         {
-            return _pointerOverGameObject;
+            return PointerInput.Raycast(Input.mousePosition) != null;
         }
 
         public bool IsPointerOverGameObject(int pointerId)
         {
-            return _pointerOverGameObject;
+            return IsPointerOverGameObject();
         }
     }
 }

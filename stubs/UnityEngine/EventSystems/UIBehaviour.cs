@@ -3,6 +3,11 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        protected UIBehaviour()
+        {
+            PointerInput.Hook();
+        }
+
         public virtual bool IsActive()
         {
             return isActiveAndEnabled;

@@ -189,6 +189,11 @@ public class ProxyNetData : ProxyBase
 		}
 	}
 
+    public void GetYizheZCode(string uuid)
+    {
+        NetworkManager.Instance.HttpStrAction(ConfigManager.Instance.HttpURLHead + "ac=yizhe_code&uuid=" + System.Uri.EscapeDataString(uuid), CmdRequestData.DecodeYizheZCode);
+    }
+
     private void NetworkStageChanged(ENETWORKTYPE lastStage, ENETWORKTYPE currentType)
     {
         if (lastStage == ENETWORKTYPE.NONE && currentType != ENETWORKTYPE.NONE)

@@ -384,6 +384,19 @@ public static class CmdRequestData
 		}
 	}
 
+    public static void DecodeYizheZCode(HttpHandle handle)
+    {
+        Hashtable hashtable;
+        if (handle != null && handle.Result.TryGetResult(out hashtable))
+        {
+            BroadcastManager.Broadcast((ushort)GameEventDefine.XR_GET_YIZHEYOUHUIQUAN_RESULT, hashtable["state"] as string, hashtable["code"] as string);
+        }
+        else
+        {
+            BroadcastManager.Broadcast((ushort)GameEventDefine.XR_GET_YIZHEYOUHUIQUAN_RESULT, "-1", string.Empty);
+        }
+    }
+
     private static bool TryGetResult(this object sourceData, out Hashtable hash)
     {
         bool isOk = false;

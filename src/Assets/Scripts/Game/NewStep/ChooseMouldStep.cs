@@ -573,7 +573,7 @@ public class ChooseMouldStep : GameStepBase
     public override void OnClick(Vector2 clickPos)
     {
         Vector3 hitPos = Vector3.zero;
-        Transform hitTrans = RayHitTransform(clickPos, out hitPos);
+        Transform hitTrans = RayHitTransform(clickPos, ref hitPos);
         if (hitTrans != null)
         {
             MotionComponent component = hitTrans.GetComponent<MotionComponent>();

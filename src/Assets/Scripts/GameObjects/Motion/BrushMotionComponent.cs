@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityFramework;
 
 public class BrushMotionComponent : MotionComponent
 {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using UnityFramework;
 using UnityEngine.UI;
 
 public class UIMeshItem : MonoBehaviour

@@ -429,7 +429,7 @@ public class BrushCakeStep : GameStepBase
     public override void OnClick(Vector2 clickPos)
     {
         Vector3 hitWorldPos = Vector3.zero;
-        Transform hitTransform = RayHitTransform(clickPos, out hitWorldPos);
+        Transform hitTransform = RayHitTransform(clickPos, ref hitWorldPos);
         if (hitTransform != null)
         {
             MotionComponent motionComp = hitTransform.GetComponent<MotionComponent>();

@@ -714,8 +714,8 @@ public class StepScreenArchor : MonoBehaviour, ISerializationCallbackReceiver
     [SerializeField]
     List<UnityEngine.Object> _values;
 
-    public Dictionary<string, UnityEngine.Object>
-        ArchorDic = new Dictionary<string, UnityEngine.Object>();
+    public Dictionary<string, Transform>
+        ArchorDic = new Dictionary<string, Transform>();
 
     void Awake()
     {
@@ -743,13 +743,13 @@ public class StepScreenArchor : MonoBehaviour, ISerializationCallbackReceiver
 
     public void OnAfterDeserialize()
     {
-        ArchorDic = new Dictionary<string, UnityEngine.Object>();
+        ArchorDic = new Dictionary<string, Transform>();
 
         var arcCount = Mathf.Min(_keys.Count, _values.Count);
 
         for (int i = 0; i != arcCount; i++)
         {
-            ArchorDic.Add(_keys[i], _values[i]);
+            ArchorDic.Add(_keys[i], _values[i] as Transform);
 
         }
     }

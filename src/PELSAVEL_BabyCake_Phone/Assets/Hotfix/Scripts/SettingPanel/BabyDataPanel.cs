@@ -58,6 +58,7 @@ public class BabyDataPanel : MonoBehaviour {
         GetPicBtn.onClick.AddListener(OnGetPicClick);
         ToCameraBtn.onClick.AddListener(OnToCameraClick);
         SaveBtn.onClick.AddListener(OnSaveClick);
+        DateInput.GetComponent<Button>().onClick.AddListener(ChooseDate);
         NameInput.onValueChanged.AddListener(OnNameChanged);
         TogglePrince.onValueChanged.AddListener(OnTogPriceChanged);
         TogglePrincess.onValueChanged.AddListener(OnTogPricessChanged);
@@ -117,7 +118,7 @@ public class BabyDataPanel : MonoBehaviour {
     
     private void OnNameChanged(string text)
     {
-        _babyDataList[(int)eBabyDataList.Name] = text;
+        _babyDataList[(int)eBabyDataList.Name] = NameInput.text;
     }
 
     private void OnTogPriceChanged(bool boo)

@@ -100,7 +100,7 @@ public class PersonCenterPanel : SettingChildPanelBase
 
     private void SetAge(string birth)
     {
-        var txt = AgeBtn.GetComponentInChildren<Text>();
+        var txt = AgeBtn.GetComponentInChildren<Text>(true);
         if (birth != string.Empty)
         {
             var birthTime = DateTime.Parse(birth);

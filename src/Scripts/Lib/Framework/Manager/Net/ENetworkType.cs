@@ -4,6 +4,7 @@ namespace UnityFramework
 	{
 		Unknow = -1,
 		None = 0,
+		NONE = None,
 		MobileNetwork,//3G
 		Wifi,//Wifi
 	}

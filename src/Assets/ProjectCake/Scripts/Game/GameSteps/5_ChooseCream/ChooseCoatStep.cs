@@ -225,7 +225,7 @@ public class ChooseCoatStep : GameStepBase
         {
             if (_creambag == null)
             {
-                GameObject obj = UnityEngine.Object.Instantiate(item.AssetObjectDic["creambag"]);
+                GameObject obj = (GameObject)UnityEngine.Object.Instantiate(item.AssetObjectDic["creambag"]);
                 GameObjectTool.ReplaceNameWithoutClone(obj);
                 obj.transform.SetParent(this.transform);
                 _creambag = obj.GetComponent<CreambagGameObject>();
@@ -234,7 +234,7 @@ public class ChooseCoatStep : GameStepBase
 
             if (_stepDecorate == null)
             {
-                GameObject obj = UnityEngine.Object.Instantiate(item.AssetObjectDic["step6_decorate"]);
+                GameObject obj = (GameObject)UnityEngine.Object.Instantiate(item.AssetObjectDic["step6_decorate"]);
                 GameObjectTool.ReplaceNameWithoutClone(obj);
                 obj.transform.SetParent(this.transform);
                 _stepDecorate = obj.GetComponent<MotionComponent>();
@@ -243,7 +243,7 @@ public class ChooseCoatStep : GameStepBase
 
             if(_chooseCoatEffect==null)
             {
-                GameObject obj = UnityEngine.Object.Instantiate(item.AssetObjectDic["chooseCoatEffect"]);
+                GameObject obj = (GameObject)UnityEngine.Object.Instantiate(item.AssetObjectDic["chooseCoatEffect"]);
                 GameObjectTool.ReplaceNameWithoutClone(obj);
                 obj.transform.SetParent(this.transform);
                 _chooseCoatEffect = obj;
@@ -266,7 +266,7 @@ public class ChooseCoatStep : GameStepBase
                 UnityEngine.Object.Destroy(_cakeGob.gameObject);
                 _cakeGob = null;
             }
-            GameObject obj = UnityEngine.Object.Instantiate(item.AssetObjectDic[item.AssetNameList[0]]);
+            GameObject obj = (GameObject)UnityEngine.Object.Instantiate(item.AssetObjectDic[item.AssetNameList[0]]);
             GameObjectTool.ReplaceNameWithoutClone(obj);
             obj.transform.SetParent(this.transform);
             _cakeGob = obj.GetComponent<CakeGameObject>();

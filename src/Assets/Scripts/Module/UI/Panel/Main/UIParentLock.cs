@@ -28,6 +28,8 @@ public class UIParentLock : UIBase {
     /// </summary>
     public List<GameObject> SpriteList;
 
+    public Button CloseBtn;
+
     List<Shapedata> _shapedata;
 
     /// <summary>
@@ -47,6 +49,11 @@ public class UIParentLock : UIBase {
 
     public override void OnCreate() {
         base.OnCreate();
+        foreach (Image image in ImageList) {
+            GameObject ob = image.gameObject;
+            ob.GetComponent<Button>().onClick.AddListener(() => OnClick(ob));
+        }
+        CloseBtn.onClick.AddListener(OnCloseClick);
         Init();
         Refresh("init");
     }

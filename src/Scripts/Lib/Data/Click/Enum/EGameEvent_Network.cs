@@ -1,0 +1,4 @@
+public enum EGameEvent : ushort
+{
+    NetworkStageChanged = 2,
+}

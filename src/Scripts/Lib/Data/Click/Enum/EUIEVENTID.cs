@@ -1,0 +1,4 @@
+public enum EUIEVENTID : ushort
+{
+    EUIEVENTID_REFRESH_SETTING_AVATER = 5007,
+}

@@ -1,0 +1,9 @@
+namespace ULog
+{
+    /// <summary>
+    /// 一条日志
+    /// </summary>
+    public class LogData
+    {
+    }
+}
