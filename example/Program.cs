@@ -134,6 +134,10 @@ namespace Example
             {
                 throw new ArgumentException("no object: " + text);
             }
+            if (target.transform is RectTransform)
+            {
+                return Player.ScreenPosition(target);
+            }
             Collider collider = target.GetComponent<Collider>();
             Vector3 world = collider != null ? collider.bounds.center : target.transform.position;
             Vector3 screen = GameManager.Instance.MainCamera.WorldToScreenPoint(world);

@@ -7,8 +7,6 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; internal set; }
-        public float frameRate { get; set; } = 30f;
-        public bool isLooping { get; internal set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -24,19 +22,13 @@ namespace UnityEngine
         internal float _normalizedTime;
         internal float _length;
         internal float _speed;
-        internal bool _loop;
 
         public bool IsName(string name) => name == _name || name == "Base Layer." + _name;
-        public bool IsTag(string tag) => false;
         public float normalizedTime => _normalizedTime;
         public float length => _length;
         public float speed => _speed;
-        public float speedMultiplier => 1f;
-        public bool loop => _loop;
         public int fullPathHash => Animator.StringToHash("Base Layer." + _name);
         public int shortNameHash => Animator.StringToHash(_name);
-        public int nameHash => fullPathHash;
-        public int tagHash => 0;
     }
 
     public sealed class Animator : Behaviour
@@ -44,9 +36,6 @@ namespace UnityEngine
         // The clips its data file gives: state name -> length in seconds; the first one is the default state.
         [SerializeField]
         private Dictionary<string, float> clips = new Dictionary<string, float>();
-
-        [SerializeField]
-        private List<string> loops = new List<string>();
 
         [NonSerialized]
         private string _state;
@@ -57,7 +46,6 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -68,7 +56,7 @@ namespace UnityEngine
                     List<AnimationClip> list = new List<AnimationClip>();
                     foreach (KeyValuePair<string, float> c in clips)
                     {
-                        list.Add(new AnimationClip { name = c.Key, length = c.Value, isLooping = loops.Contains(c.Key) });
+                        list.Add(new AnimationClip { name = c.Key, length = c.Value });
                     }
                     _controller = new RuntimeAnimatorController { name = name, _clips = list.ToArray() };
                 }
@@ -152,16 +140,6 @@ namespace UnityEngine
             Debug.LogWarning("Animator.GotoState: State could not be found");
         }
 
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f)
-        {
-            Play(stateName, layer, normalizedTime);
-        }
-
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = 0f)
-        {
-            Play(stateNameHash, layer, normalizedTime);
-        }
-
         /// <summary>A trigger with the name of a state goes to that state.</summary>
         public void SetTrigger(string name)
         {
@@ -172,17 +150,8 @@ namespace UnityEngine
             }
         }
 
-        public void ResetTrigger(string name)
-        {
-            _parameters.Remove(name);
-        }
-
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public bool GetBool(string name) => Get(name, false);
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-        public float GetFloat(string name) => Get(name, 0f);
-        public void SetInteger(string name, int value) => _parameters[name] = value;
-        public int GetInteger(string name) => Get(name, 0);
 
         private T Get<T>(string name, T fallback)
         {
@@ -200,15 +169,8 @@ namespace UnityEngine
                 _name = s,
                 _length = length,
                 _normalizedTime = length > 0f ? _elapsed / length : 0f,
-                _speed = speed,
-                _loop = loops.Contains(s)
+                _speed = speed
             };
-        }
-
-        public void Rebind()
-        {
-            _state = null;
-            _elapsed = 0f;
         }
 
         public void Update(float deltaTime)

@@ -24,15 +24,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork = 2
     }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6,
-        English = 10,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42
-    }
-
     public static class Application
     {
         private static string _root;
@@ -41,19 +32,9 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused { get; internal set; } = true;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
-        public static string identifier => "com.game.cake";
-        public static string productName => "猫小帅做蛋糕";
-        public static string companyName => string.Empty;
-        public static bool isQuitRequested { get; private set; }
-
-        public static event Action quitting;
 
         /// <summary>The first ancestor of the current or assembly directory that holds src/Assets.</summary>
         internal static string RootPath
@@ -83,7 +64,6 @@ namespace UnityEngine
 
         public static string dataPath => RootPath.Replace('\\', '/') + "/src/Assets";
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
-        public static string temporaryCachePath => persistentDataPath + "/cache";
 
         public static string persistentDataPath
         {
@@ -131,22 +111,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            isQuitRequested = true;
-            quitting?.Invoke();
         }
-
-        public static void OpenURL(string url)
-        {
-            Console.WriteLine("[phone] OpenURL(" + url + ")");
-        }
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier => Environment.MachineName;
-        public static string deviceModel => "Android Phone";
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => "Android OS";
-        public static int systemMemorySize => 2048;
     }
 }

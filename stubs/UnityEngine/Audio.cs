@@ -3,13 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState
-    {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
-    }
 
     public sealed class AudioClip : Object
     {
@@ -21,7 +14,6 @@ namespace UnityEngine
         public int samples { get; private set; }
         public int frequency { get; private set; }
         public int channels { get; private set; }
-        public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -36,13 +28,11 @@ namespace UnityEngine
 
         public bool LoadAudioData()
         {
-            loadState = AudioDataLoadState.Loaded;
             return true;
         }
 
         public bool UnloadAudioData()
         {
-            loadState = AudioDataLoadState.Unloaded;
             return true;
         }
     }
@@ -72,8 +62,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
 
         private float Elapsed => (_paused ? _pausedAt : Time.time) - _startTime;
 
@@ -124,17 +112,6 @@ namespace UnityEngine
             Console.Out.WriteLine("[sound] " + _clip.name);
         }
 
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            _startTime += delay;
-        }
-
         public void PlayOneShot(AudioClip clip)
         {
             PlayOneShot(clip, 1f);
@@ -172,14 +149,6 @@ namespace UnityEngine
             {
                 _paused = false;
                 _startTime += Time.time - _pausedAt;
-            }
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            if (clip != null)
-            {
-                Console.Out.WriteLine("[sound] " + clip.name);
             }
         }
 

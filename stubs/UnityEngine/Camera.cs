@@ -3,14 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
 
     public sealed class Camera : Behaviour
     {
@@ -21,12 +13,8 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
 
         private float? _aspect;
 
@@ -34,11 +22,6 @@ namespace UnityEngine
         {
             get { return _aspect ?? (pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight); }
             set { _aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            _aspect = null;
         }
 
         private Vector2 TargetSize => targetTexture != null ? new Vector2(targetTexture.width, targetTexture.height) : new Vector2(Screen.width, Screen.height);
@@ -71,27 +54,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public static Camera current => main;
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Object o in SceneGraph.FindObjects(typeof(Camera)))
-                {
-                    if (((Camera)o).enabled)
-                    {
-                        list.Add((Camera)o);
-                    }
-                }
-                list.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return list.ToArray();
-            }
-        }
-
-        public static int allCamerasCount => allCameras.Length;
 
         public void Render()
         {

@@ -35,35 +35,13 @@ namespace UnityEngine
         Overflow = 1
     }
 
-    public enum VerticalWrapMode
-    {
-        Truncate = 0,
-        Overflow = 1
-    }
-
-    public class Font : Object
-    {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public string sortingLayerName { get; set; } = "Default";
 
         public bool isRootCanvas
         {
@@ -78,27 +56,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform._parent; (object)t != null; t = t._parent)
-                {
-                    Canvas c = t._gameObject.GetComponent<Canvas>();
-                    if (c != null)
-                    {
-                        root = c;
-                    }
-                }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases()
-        {
         }
 
         // A screen-space root canvas uses screen pixels as world units, centred on the screen.
@@ -120,14 +77,5 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public bool cull { get; set; }
-
-        public void SetAlpha(float alpha)
-        {
-        }
     }
 }

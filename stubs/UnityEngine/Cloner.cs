@@ -105,7 +105,6 @@ namespace UnityEngine
             go._activeSelf = source._activeSelf;
             go.tag = source.tag;
             go.layer = source.layer;
-            go.isStatic = source.isStatic;
             map[source] = go;
             Transform st = source._transform, ct = go._transform;
             map[st] = ct;

@@ -48,8 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => false;
 
         public static void Log(object message) => Write(ToText(message));
         public static void Log(object message, Object context) => Log(message);
@@ -30,31 +29,11 @@ namespace UnityEngine
 
         public static void LogException(Exception exception, Object context) => LogException(exception);
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                LogError("Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                LogError(message);
-            }
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
         {
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
         {
         }
 

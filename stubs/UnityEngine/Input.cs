@@ -16,9 +16,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -26,61 +24,10 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        A = 97,
-        B = 98,
-        C = 99,
-        D = 100,
-        E = 101,
-        F = 102,
-        G = 103,
-        H = 104,
-        I = 105,
-        J = 106,
-        K = 107,
-        L = 108,
-        M = 109,
-        N = 110,
-        O = 111,
-        P = 112,
-        Q = 113,
-        R = 114,
-        S = 115,
-        T = 116,
-        U = 117,
-        V = 118,
-        W = 119,
-        X = 120,
-        Y = 121,
-        Z = 122,
-        Delete = 127,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
         Home = 278,
         F1 = 282,
-        F2 = 283,
-        F3 = 284,
-        F4 = 285,
-        F5 = 286,
-        Menu = 319,
-        Mouse0 = 323,
-        Mouse1 = 324
+        Menu = 319
     }
 
     public static class Input
@@ -111,16 +58,9 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool mousePresent => false;
         public static Vector3 mousePosition => new Vector3(_position.x, _position.y, 0f);
-        public static bool anyKey => _pressed || _keysHeld.Count > 0;
-        public static bool anyKeyDown => _down || _keysDown.Count > 0;
 
         public static int touchCount => _pressed || _up ? 1 : 0;
-
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
 
         public static Touch GetTouch(int index)
         {
@@ -133,9 +73,7 @@ namespace UnityEngine
             {
                 fingerId = 0,
                 position = _position,
-                rawPosition = _position,
                 deltaPosition = _delta,
-                deltaTime = Time.deltaTime,
                 tapCount = 1,
                 phase = phase
             };
@@ -145,11 +83,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
 
-        public static bool GetKey(KeyCode key) => _keysHeld.Contains(key) || (key == KeyCode.Mouse0 && _pressed);
-        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key) || (key == KeyCode.Mouse0 && _down);
-        public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key) || (key == KeyCode.Mouse0 && _up);
-
-        public static float GetAxis(string axisName) => 0f;
+        public static bool GetKey(KeyCode key) => _keysHeld.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key);
 
         internal static void Enqueue(Event e)
         {

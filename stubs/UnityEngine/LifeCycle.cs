@@ -13,6 +13,7 @@ namespace UnityEngine
         internal MethodInfo FixedUpdate;
         internal MethodInfo Update;
         internal MethodInfo LateUpdate;
+        internal MethodInfo OnPostRender;
         internal MethodInfo OnDisable;
         internal MethodInfo OnDestroy;
         internal MethodInfo OnApplicationPause;
@@ -20,7 +21,7 @@ namespace UnityEngine
         internal MethodInfo OnApplicationQuit;
 
         internal bool Any => Awake != null || OnEnable != null || Start != null || FixedUpdate != null || Update != null
-            || LateUpdate != null || OnDisable != null || OnDestroy != null || OnApplicationPause != null
+            || LateUpdate != null || OnPostRender != null || OnDisable != null || OnDestroy != null || OnApplicationPause != null
             || OnApplicationFocus != null || OnApplicationQuit != null;
     }
 
@@ -50,6 +51,7 @@ namespace UnityEngine
                     FixedUpdate = FindMethod(type, "FixedUpdate", 0),
                     Update = FindMethod(type, "Update", 0),
                     LateUpdate = FindMethod(type, "LateUpdate", 0),
+                    OnPostRender = FindMethod(type, "OnPostRender", 0),
                     OnDisable = FindMethod(type, "OnDisable", 0),
                     OnDestroy = FindMethod(type, "OnDestroy", 0),
                     OnApplicationPause = FindMethod(type, "OnApplicationPause", 1),
@@ -201,7 +203,7 @@ namespace UnityEngine
                 {
                     Live.Add(c);
                 }
-                if (m.Start != null || m.Update != null)
+                if (m.Start != null || m.Update != null || m.LateUpdate != null || m.FixedUpdate != null || m.OnPostRender != null)
                 {
                     _pendingStart.Add(c);
                 }
@@ -354,7 +356,6 @@ namespace UnityEngine
             {
                 Roots.Add(go);
             }
-            child.hasChanged = true;
         }
 
         internal static bool SendMessage(GameObject go, string methodName, object value)
@@ -600,7 +601,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void RunMessage(Func<Messages, MethodInfo> pick)
+        internal static void RunMessage(Func<Messages, MethodInfo> pick, Func<Component, bool> where = null)
         {
             foreach (Component c in Live.ToArray())
             {
@@ -609,7 +610,7 @@ namespace UnityEngine
                     continue;
                 }
                 MethodInfo m = pick(MessagesOf(c.GetType()));
-                if (m != null)
+                if (m != null && (where == null || where(c)))
                 {
                     Call(c, m, null);
                 }

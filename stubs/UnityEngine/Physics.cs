@@ -32,13 +32,6 @@ namespace UnityEngine
         public Transform transform => collider != null ? collider.transform : null;
     }
 
-    public enum QueryTriggerInteraction
-    {
-        UseGlobal = 0,
-        Ignore = 1,
-        Collide = 2
-    }
-
     public struct LayerMask
     {
         private static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
@@ -156,23 +149,6 @@ namespace UnityEngine
         internal override Vector3 LocalSize => size;
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        internal override Vector3 LocalCenter => center;
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-
-        internal override Vector3 LocalCenter => center;
-    }
-
     public class MeshCollider : Collider
     {
         public bool convex { get; set; }
@@ -183,8 +159,6 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
-
-        public static bool queriesHitTriggers { get; set; } = true;
 
         public static bool Raycast(Ray ray)
         {
@@ -208,9 +182,9 @@ namespace UnityEngine
             return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction);
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
@@ -227,15 +201,13 @@ namespace UnityEngine
         }
 
         /// <summary>All hits, nearest first.</summary>
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide
-                || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (Object o in SceneGraph.FindObjects(typeof(Collider)))
             {
                 Collider c = (Collider)o;
-                if (!c.enabled || (c.isTrigger && !triggers) || (layerMask & (1 << c.gameObject.layer)) == 0)
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
                 {
                     continue;
                 }

@@ -8,20 +8,6 @@ namespace UnityEngine
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
 
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         public Vector2 anchorMin
         {
             get { return _anchorMin; }
@@ -58,12 +44,6 @@ namespace UnityEngine
                 Vector2 r = AnchorReference();
                 localPosition = new Vector3(r.x + value.x, r.y + value.y, _localPosition.z);
             }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 p = anchoredPosition; return new Vector3(p.x, p.y, _localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(_localPosition.x, _localPosition.y, value.z); }
         }
 
         public Vector2 offsetMin
@@ -119,51 +99,6 @@ namespace UnityEngine
             Rect pr = ParentRect();
             Vector2 anchor = new Vector2(Mathf.LerpUnclamped(_anchorMin.x, _anchorMax.x, _pivot.x), Mathf.LerpUnclamped(_anchorMin.y, _anchorMax.y, _pivot.y));
             return pr.min + Vector2.Scale(anchor, pr.size);
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 parentSize = ParentRect().size;
-            int i = (int)axis;
-            Vector2 d = _sizeDelta;
-            d[i] = size - parentSize[i] * (_anchorMax[i] - _anchorMin[i]);
-            _sizeDelta = d;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            Vector2 min = _anchorMin, max = _anchorMax;
-            min[axis] = anchor;
-            max[axis] = anchor;
-            _anchorMin = min;
-            _anchorMax = max;
-            Vector2 d = _sizeDelta;
-            d[axis] = size;
-            _sizeDelta = d;
-            Vector2 p = anchoredPosition;
-            p[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
-            anchoredPosition = p;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
         }
 
         internal void CopyRectFrom(RectTransform other)

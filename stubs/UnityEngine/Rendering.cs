@@ -30,7 +30,6 @@ namespace UnityEngine
         private Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
         private Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         private Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
 
         public Material(Shader shader)
         {
@@ -40,12 +39,14 @@ namespace UnityEngine
 
         public Material(Material source)
         {
-            CopyPropertiesFromMaterial(source);
+            shader = source.shader;
+            _textures = new Dictionary<string, Texture>(source._textures);
+            _colors = new Dictionary<string, Color>(source._colors);
+            _floats = new Dictionary<string, float>(source._floats);
             name = source.name;
         }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
 
         public Texture mainTexture
         {
@@ -57,18 +58,6 @@ namespace UnityEngine
         {
             get { return GetColor("_Color"); }
             set { SetColor("_Color", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
         }
 
         public void SetTexture(string name, Texture value) => _textures[name] = value;
@@ -95,62 +84,6 @@ namespace UnityEngine
             return _floats.TryGetValue(name, out f) ? f : 0f;
         }
 
-        public void SetInt(string name, int value) => SetFloat(name, value);
-        public int GetInt(string name) => (int)GetFloat(name);
-        public void SetVector(string name, Vector4 value) => _vectors[name] = value;
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 v;
-            return _vectors.TryGetValue(name, out v) ? v : Vector4.zero;
-        }
-
-        public void SetTextureOffset(string name, Vector2 value)
-        {
-            Vector4 st = GetST(name);
-            _vectors[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y);
-        }
-
-        public Vector2 GetTextureOffset(string name)
-        {
-            Vector4 st = GetST(name);
-            return new Vector2(st.z, st.w);
-        }
-
-        public void SetTextureScale(string name, Vector2 value)
-        {
-            Vector4 st = GetST(name);
-            _vectors[name + "_ST"] = new Vector4(value.x, value.y, st.z, st.w);
-        }
-
-        public Vector2 GetTextureScale(string name)
-        {
-            Vector4 st = GetST(name);
-            return new Vector2(st.x, st.y);
-        }
-
-        private Vector4 GetST(string name)
-        {
-            Vector4 v;
-            return _vectors.TryGetValue(name + "_ST", out v) ? v : new Vector4(1f, 1f, 0f, 0f);
-        }
-
-        public bool HasProperty(string name)
-        {
-            return _textures.ContainsKey(name) || _colors.ContainsKey(name) || _floats.ContainsKey(name) || _vectors.ContainsKey(name)
-                || name == "_MainTex" || name == "_Color";
-        }
-
-        public void CopyPropertiesFromMaterial(Material source)
-        {
-            shader = source.shader;
-            renderQueue = source.renderQueue;
-            _textures = new Dictionary<string, Texture>(source._textures);
-            _colors = new Dictionary<string, Color>(source._colors);
-            _floats = new Dictionary<string, float>(source._floats);
-            _vectors = new Dictionary<string, Vector4>(source._vectors);
-        }
-
         internal override Object CloneAsset() => new Material(this);
     }
 
@@ -162,8 +95,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {
@@ -239,7 +170,5 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 }

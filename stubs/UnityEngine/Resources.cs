@@ -6,25 +6,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public class TextAsset : Object
-    {
-        private readonly byte[] _bytes;
-
-        public TextAsset(string text)
-        {
-            _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
-
-        internal TextAsset(byte[] bytes)
-        {
-            _bytes = bytes;
-        }
-
-        public string text => System.Text.Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => (byte[])_bytes.Clone();
-
-        public override string ToString() => text;
-    }
 
     public class ResourceRequest : AsyncOperation
     {
@@ -47,10 +28,7 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        /// <summary>
-        /// A GameObject from Resources/PATH.json (a prefab: not in the scene), a picture from PATH.png/.jpg,
-        /// or a TextAsset from any other file of that name. The same object each time.
-        /// </summary>
+        /// <summary>A GameObject from Resources/PATH.json (a prefab: not in the scene) or a picture from PATH.png/.jpg; the same object each time.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             string key = systemTypeInstance.Name + ":" + path;
@@ -99,16 +77,6 @@ namespace UnityEngine
                     }
                 }
             }
-            if (type == typeof(TextAsset) || type == typeof(Object))
-            {
-                foreach (string ext in new[] { ".txt", ".json", ".xml", ".bytes", ".csv" })
-                {
-                    if (File.Exists(basePath + ext))
-                    {
-                        return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
-                    }
-                }
-            }
             return null;
         }
 
@@ -122,25 +90,10 @@ namespace UnityEngine
             return new ResourceRequest { asset = Load<T>(path) };
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             return new AsyncOperation();
         }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-        public Object[] allAssets => asset != null ? new[] { asset } : new Object[0];
     }
 
     /// <summary>A bundle file: { "objects": { name: object }, "sounds": { name: seconds }, "pictures": [ name ] }.</summary>
@@ -193,11 +146,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-        }
-
         private static string DataFile(string path)
         {
             if (string.IsNullOrEmpty(path))
@@ -234,10 +182,6 @@ namespace UnityEngine
             names.AddRange(_pictures);
             return names.ToArray();
         }
-
-        public string[] AllAssetNames() => GetAllAssetNames();
-
-        public bool Contains(string name) => Array.IndexOf(GetAllAssetNames(), ShortName(name)) >= 0;
 
         public Object LoadAsset(string name)
         {
@@ -313,30 +257,6 @@ namespace UnityEngine
             return null;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name)
-        {
-            return new AssetBundleRequest { asset = LoadAsset(name) };
-        }
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-        {
-            return new AssetBundleRequest { asset = LoadAsset<T>(name) };
-        }
-
-        public Object[] LoadAllAssets()
-        {
-            List<Object> all = new List<Object>();
-            foreach (string n in GetAllAssetNames())
-            {
-                Object o = LoadAsset(n);
-                if (o != null)
-                {
-                    all.Add(o);
-                }
-            }
-            return all.ToArray();
-        }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
             _open.Remove(_file);
@@ -352,14 +272,6 @@ namespace UnityEngine
             }
             _assets.Clear();
             _destroyed = true;
-        }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in new List<AssetBundle>(_open.Values))
-            {
-                b.Unload(unloadAllObjects);
-            }
         }
     }
 }

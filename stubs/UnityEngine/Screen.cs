@@ -22,29 +22,12 @@ namespace UnityEngine
     {
         public static int width => 1334;
         public static int height => 750;
-        public static float dpi => 326f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-        }
     }
 
     public static class QualitySettings
     {
         public static int antiAliasing { get; set; }
-        public static int vSyncCount { get; set; }
-
-        public static int GetQualityLevel() => 0;
-
-        public static void SetQualityLevel(int index)
-        {
-        }
     }
 }

@@ -35,13 +35,6 @@ namespace UnityEngine
         Clamp = 1
     }
 
-    public enum RenderTextureFormat
-    {
-        ARGB32 = 0,
-        Depth = 1,
-        Default = 7
-    }
-
     public class Texture : Object
     {
         internal int _width;
@@ -51,7 +44,6 @@ namespace UnityEngine
         public virtual int height { get { return _height; } set { _height = value; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -76,18 +68,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
-        public bool isReadable => true;
-        public int mipmapCount => 1;
-
-        public static Texture2D whiteTexture => Filled(Color.white);
-        public static Texture2D blackTexture => Filled(Color.black);
-
-        private static Texture2D Filled(Color c)
-        {
-            Texture2D t = new Texture2D(4, 4);
-            t.SetPixels(Array.ConvertAll(new Color[16], _ => c));
-            return t;
-        }
 
         /// <summary>Pixels bottom row first, as Unity keeps them; a new texture is white until written.</summary>
         private Color[] Pixels
@@ -157,19 +137,6 @@ namespace UnityEngine
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
 
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] block = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    block[j * blockWidth + i] = GetPixel(x + i, y + j);
-                }
-            }
-            return block;
-        }
-
         public void SetPixels(Color[] colors)
         {
             SetPixels(0, 0, _width, _height, colors);
@@ -186,33 +153,12 @@ namespace UnityEngine
             }
         }
 
-        public Color32[] GetPixels32() => Array.ConvertAll(Pixels, c => (Color32)c);
-
-        public void SetPixels32(Color32[] colors)
-        {
-            SetPixels(Array.ConvertAll(colors, c => (Color)c));
-        }
-
         public void Apply()
         {
         }
 
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
-        }
-
-        public bool Resize(int width, int height)
-        {
-            _width = width;
-            _height = height;
-            _pixels = null;
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            return Resize(width, height);
         }
 
         /// <summary>Blank pixels: there is no renderer to read from.</summary>
@@ -289,50 +235,21 @@ namespace UnityEngine
                 return stream.ToArray();
             }
         }
-
-        public byte[] EncodeToJPG(int quality = 75)
-        {
-            using (MemoryStream stream = new MemoryStream())
-            {
-                new ImageWriter().WriteJpg(TopDownBytes(), _width, _height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
-                return stream.ToArray();
-            }
-        }
     }
 
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth)
-            : this(width, height, depth, RenderTextureFormat.Default)
-        {
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             _width = width;
             _height = height;
             this.depth = depth;
-            this.format = format;
         }
 
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
-        public int antiAliasing { get; set; } = 1;
-
-        public bool Create() => true;
-        public bool IsCreated() => true;
 
         public void Release()
-        {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
-        {
-            return new RenderTexture(width, height, depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
         {
         }
     }
@@ -345,12 +262,8 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
-
-        public Bounds bounds => new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {

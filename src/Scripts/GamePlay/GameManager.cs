@@ -23,7 +23,6 @@ public class GameManager : MonoBehaviour
     private GameStepBase _currentStep;
     private EGAMESTEP _currentStepType;
     private bool _switching;
-    private bool _touchOnUI;
     private UIStartAd _startAd;
 
     private void Awake()
@@ -159,20 +158,21 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
+        // 按下与按住只给不在界面上的触摸，抬起总是交给步骤
         Vector2 pos = Input.mousePosition;
+        bool onUI = EventSystem.current.IsPointerOverGameObject();
         if (Input.GetMouseButtonDown(0))
         {
-            _touchOnUI = EventSystem.current != null && EventSystem.current.IsPointerOverGameObject();
-            if (!_touchOnUI)
+            if (!onUI)
             {
                 _currentStep.OnClick(pos);
             }
         }
-        else if (Input.GetMouseButton(0) && !_touchOnUI)
+        else if (Input.GetMouseButton(0) && !onUI)
         {
             _currentStep.OnPress(pos);
         }
-        if (Input.GetMouseButtonUp(0) && !_touchOnUI)
+        if (Input.GetMouseButtonUp(0))
         {
             _currentStep.OnTouchUp(pos);
         }

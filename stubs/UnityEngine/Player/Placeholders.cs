@@ -43,10 +43,6 @@ namespace UnityEngine
                 {
                     o = new Material(UnityEngine.Shader.Find("Standard"));
                 }
-                else if (t == typeof(TextAsset))
-                {
-                    o = new TextAsset(string.Empty);
-                }
                 else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 {
                     o = (Object)Activator.CreateInstance(t, true);

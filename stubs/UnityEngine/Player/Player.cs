@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>Called once a frame after LateUpdate with the frame's deltaTime (tween engines hook here).</summary>
         public static event Action<float> Updated;
 
-        /// <summary>One frame: input, Start, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, Updated, end of frame, destroys.</summary>
+        /// <summary>One frame: input, Start, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, OnPostRender on cameras, Updated, end of frame, destroys.</summary>
         public static void Frame()
         {
             Time.Advance(FrameTime);
@@ -26,6 +26,7 @@ namespace UnityEngine
             Coroutines.Run(Coroutine.Wait.NextFrame);
             Invokes.Run();
             SceneGraph.RunMessage(m => m.LateUpdate);
+            SceneGraph.RunMessage(m => m.OnPostRender, c => c.GetComponent<Camera>() != null && c.GetComponent<Camera>().enabled);
             if (Updated != null)
             {
                 foreach (Action<float> hook in Updated.GetInvocationList())
@@ -79,7 +80,6 @@ namespace UnityEngine
         /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus.</summary>
         public static void Pause(bool paused)
         {
-            Application.isFocused = !paused;
             SceneGraph.Broadcast(m => m.OnApplicationFocus, new object[] { !paused });
             SceneGraph.Broadcast(m => m.OnApplicationPause, new object[] { paused });
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.GridLayoutGroup: puts its active children in cells, rows from the
-// upper left, once a frame (as Unity's layout rebuild at the end of the frame does).
+// upper left, once a frame after LateUpdate (where Unity rebuilds layouts before drawing).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -22,8 +22,23 @@ namespace UnityEngine.UI
 
         public int constraintCount = 2;
 
-        private void LateUpdate()
+        private void OnEnable()
         {
+            Player.Updated += CanvasUpdate;
+        }
+
+        private void OnDisable()
+        {
+            Player.Updated -= CanvasUpdate;
+        }
+
+        private void CanvasUpdate(float deltaTime)
+        {
+            if (this == null)
+            {
+                Player.Updated -= CanvasUpdate;
+                return;
+            }
             SetLayout();
         }
 

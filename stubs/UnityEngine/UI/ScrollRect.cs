@@ -262,8 +262,25 @@ namespace UnityEngine.UI
             _dragging = false;
         }
 
-        private void LateUpdate()
+        private void OnEnable()
         {
+            Player.Updated += CanvasUpdate;
+        }
+
+        private void OnDisable()
+        {
+            Player.Updated -= CanvasUpdate;
+            _dragging = false;
+        }
+
+        // Once a frame after LateUpdate: the content springs back into the view, and a move is reported.
+        private void CanvasUpdate(float deltaTime)
+        {
+            if (this == null)
+            {
+                Player.Updated -= CanvasUpdate;
+                return;
+            }
             if (content == null)
             {
                 return;
@@ -275,7 +292,7 @@ namespace UnityEngine.UI
                 {
                     if (movementType == MovementType.Elastic && offset.magnitude > 0.5f)
                     {
-                        offset *= Mathf.Clamp01(Time.unscaledDeltaTime / Mathf.Max(elasticity, 0.0001f));
+                        offset *= Mathf.Clamp01(deltaTime / Mathf.Max(elasticity, 0.0001f));
                     }
                     MoveContent(offset);
                 }

@@ -87,7 +87,7 @@ public class PersonCenterPanel : SettingChildPanelBase
 
     private void SetName(string name)
     {
-        var txt = NameBtn.GetComponentInChildren<Text>();
+        var txt = NameBtn.GetComponentInChildren<Text>(true);
         if (name != string.Empty)
         {
             txt.text = name;

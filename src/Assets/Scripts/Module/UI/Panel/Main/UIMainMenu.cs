@@ -20,6 +20,8 @@ public class UIMainMenu : UIBase
     public Button DiscoveryBtn;
     public Button AnimaCityBtn;
 
+    private Dictionary<string, NavInfo> _navInfos;
+
     public override void OnCreate()
     {
         base.OnCreate();
@@ -48,6 +50,15 @@ public class UIMainMenu : UIBase
         BroadcastManager.RemoveListener<bool>(EGAMEEVENT.EVENT_WELCOMTALK_CAMERA_SHAKE, OnWelcomeTalkEnd);
     }
 
+    void Update()
+    {
+        //导航数据随时可能从服务器返回
+        if (_navInfos != ProxyNetData.Instance.NavInfos)
+        {
+            RefreshNavigation();
+        }
+    }
+
     public override void OnPause()
     {
         base.OnPause();
@@ -57,7 +68,6 @@ public class UIMainMenu : UIBase
     public override void OnResume()
     {
         base.OnResume();
-        RefreshNavigation();
         BroadcastManager.Broadcast<bool>(EGAMEEVENT.EVENT_UION_PAUSE, false);
     }
 
@@ -95,15 +105,15 @@ public class UIMainMenu : UIBase
     /// </summary>
     void RefreshNavigation()
     {
+        _navInfos = ProxyNetData.Instance.NavInfos;
         DiscoveryBtn.gameObject.SetActive(NavShow(DiscoveryNavTitle));
         AnimaCityBtn.gameObject.SetActive(NavShow(AnimaCityNavTitle));
     }
 
     bool NavShow(string title)
     {
-        Dictionary<string, NavInfo> navs = ProxyNetData.Instance.NavInfos;
         NavInfo nav;
-        return navs != null && navs.TryGetValue(title, out nav) && nav.isshow;
+        return _navInfos != null && _navInfos.TryGetValue(title, out nav) && nav.isshow;
     }
 
     void OnMakeCakeClick()
@@ -147,7 +157,7 @@ public class UIMainMenu : UIBase
                 CmdNetStageWarring.ShowNoneNetWorkTipWindow(new Callback(OnAnimaCityClick));
                 return;
             }
-            UIAnimaCity.URL = ProxyNetData.Instance.NavInfos[AnimaCityNavTitle].URL;
+            UIAnimaCity.URL = _navInfos[AnimaCityNavTitle].URL;
             UIManager.Instance.OpenUI(EUITYPE.AnimaCity);
         }
     }

@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// The start up to the home screen, the first three steps of the cake (batter, mould, bake), the guest eating it,
+// the step hints and the back key on these screens.
+public class StartAndStepTests
+{
+    // Start ad (the logo video, no server), loading, welcome talk; the first-time tip closed.
+    private static readonly string[] ToHome = { "wait 10", "click CharacteristicCloseBtn" };
+
+    // Five ingredients tapped into the bowl (three taps each), then the whisk stirred across the bowl.
+    private static IEnumerable<string> Batter()
+    {
+        yield return "click MakeCakeBtn";
+        yield return "wait 3";
+        foreach (string ingredient in new[] { "egg", "milk", "flour", "sugar", "butter" })
+        {
+            yield return "tap " + ingredient;
+            yield return "wait 1";
+            yield return "tap " + ingredient;
+            yield return "wait 1";
+            yield return "tap " + ingredient;
+            yield return "wait 2";
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            yield return "drag beater to 590 410 1";
+            yield return "drag beater to 745 410 1";
+        }
+        yield return "wait 5";
+    }
+
+    // Mould 04 picked, the bowl held over it until it is full.
+    private static readonly string[] Mould =
+    {
+        "click mould3", "wait 1", "click NextStepBtn", "wait 2.5", "drag bowl to bowl 4", "wait 5"
+    };
+
+    private static readonly string[] Bake = { "tap OvenButton", "wait 9" };
+
+    private static string Run(params IEnumerable<string>[] parts)
+    {
+        return GameHost.Run(false, parts.SelectMany(p => p).ToArray());
+    }
+
+    // The UIs listed by the last "ui" command.
+    private static string LastUI(string output)
+    {
+        string tail = output.Substring(output.LastIndexOf("> ui"));
+        return string.Join(",", tail.Split('\n').Where(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()));
+    }
+
+    [Fact]
+    public void StartShowsLogoThenWelcomeTalkOnHomeScreen()
+    {
+        string output = Run(new[] { "wait 10", "ui" });
+        Assert.True(output.IndexOf("[video] play logo") < output.IndexOf("[sound] s0_t0"));
+        Assert.Contains("[sound] s0_t1", output);
+        Assert.Contains("UIMainMenu", LastUI(output));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void BatterIngredientsAndWhiskLeadToMould()
+    {
+        string output = Run(ToHome, Batter(), new[] { "ui" });
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.Contains("[sound] s1_n0_" + i, output);
+        }
+        Assert.Contains("[sound] s1_s4", output);
+        Assert.StartsWith("UIChooseMould", LastUI(output));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void MouldFilledFromBowlLeadsToBaking()
+    {
+        string output = Run(ToHome, Batter(), Mould, new[] { "ui" });
+        Assert.Contains("[sound] s2_n0_4", output);
+        Assert.Contains("[umeng] event game_3_molds 4", output);
+        Assert.StartsWith("UIBakeCake", LastUI(output));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void MouldLastLeavesFillingThenGoesBackToBatterAndHomeGoesToWelcome()
+    {
+        string output = Run(ToHome, Batter(), new[]
+        {
+            "click mould3", "wait 1", "click NextStepBtn", "wait 2.5", "click LastStepBtn", "wait 1", "show mould04", "ui"
+        });
+        Assert.Contains("no object: mould04", output);
+        Assert.StartsWith("UIChooseMould", LastUI(output));
+
+        output = Run(ToHome, Batter(), new[] { "click LastStepBtn", "wait 4", "ui" });
+        Assert.StartsWith("UIMakeCakePaste", LastUI(output));
+
+        output = Run(ToHome, Batter(), new[] { "click HomeBtn", "wait 2", "ui" });
+        Assert.Contains("[umeng] event game_home", output);
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+    }
+
+    [Fact]
+    public void OvenButtonBakesAndOpensDoorThenBrushing()
+    {
+        string output = Run(ToHome, Batter(), Mould, Bake, new[] { "ui" });
+        Assert.True(output.IndexOf("[sound] s3_s0") < output.IndexOf("[sound] s3_s1"));
+        Assert.Contains("Step3Finish", output);
+        Assert.StartsWith("UIBrushCake", LastUI(output));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void BakeHomeGoesToWelcomeWithoutBaking()
+    {
+        string output = Run(ToHome, Batter(), Mould, new[] { "click HomeBtn", "wait 4", "ui" });
+        Assert.DoesNotContain("[sound] s3_s0", output);
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+    }
+
+    [Fact]
+    public void GuideHintRepeatsAfterEightSecondsWithoutTouch()
+    {
+        string output = Run(ToHome, new[] { "click MakeCakeBtn", "wait 3", "wait 9" });
+        Assert.Equal(2, output.Split('\n').Count(l => l.Trim() == "[sound] s1_g1"));
+
+        output = Run(ToHome, new[] { "click MakeCakeBtn", "wait 3", "tap egg", "wait 9" });
+        Assert.Equal(1, output.Split('\n').Count(l => l.Trim() == "[sound] s1_g1"));
+    }
+
+    [Fact]
+    public void BackKeyOnStepScreensGoesHome()
+    {
+        string output = Run(ToHome, new[] { "click MakeCakeBtn", "wait 3", "back", "wait 2", "ui" });
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+
+        output = Run(ToHome, Batter(), Mould, new[] { "back", "wait 2", "ui" });
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+
+        output = Run(new[] { "wait 10", "back", "ui" });
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+    }
+}
