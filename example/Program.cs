@@ -19,7 +19,16 @@ namespace Example
             if (Array.IndexOf(args, "--server") >= 0)
             {
                 string config = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config.json"));
-                StubServer.ContentServer.Start(int.Parse(Regex.Match(config, @"127\.0\.0\.1:(\d+)").Groups[1].Value));
+                int port = int.Parse(Regex.Match(config, @"127\.0\.0\.1:(\d+)").Groups[1].Value);
+                try
+                {
+                    StubServer.ContentServer.Start(port);
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    Console.WriteLine("the content server's port is taken: using the server already there");
+                }
+                WaitForServer(port);
             }
             new GameObject("GameManager").AddComponent<GameManager>();
             Player.Frame();
@@ -47,6 +56,20 @@ namespace Example
             }
             StubServer.ContentServer.Stop();
             return 0;
+        }
+
+        // Waits until the server answers, so that the game's first requests find it ready.
+        private static void WaitForServer(int port)
+        {
+            System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:" + port + "/");
+            request.Proxy = null;
+            try
+            {
+                request.GetResponse().Close();
+            }
+            catch (System.Net.WebException)
+            {
+            }
         }
 
         private static void Run(string line)
