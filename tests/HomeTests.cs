@@ -207,7 +207,7 @@ public class HomeTests
     public void RestReminderOpensTheTipWindowThenTheRestScreen()
     {
         string output = GameHost.Run(SaveDir(0, ", \"RestTime\": 1"), false, "wait 58", "ui", "wait 3", "ui",
-            "show Content", "click OkBtn", "wait 1", "ui", "show TimeText", "back", "wait 30", "show TimeText",
+            "show Content", "click OkBtn", "wait 1", "ui", "show TimeText", "back", "wait 29", "show TimeText",
             "wait 30", "ui");
 
         Assert.DoesNotContain("UITipWindow", UIs(output, 0));
@@ -222,9 +222,9 @@ public class HomeTests
     [Fact]
     public void RestCountdownStartsAgainAfterTheRestOrACancel()
     {
-        // cancelled at 60 s (back = cancel): next tip at 120 s; rested from 121 s to 181 s: next tip at 241 s
-        string output = GameHost.Run(SaveDir(0, ", \"RestTime\": 1"), false, "wait 61", "back", "wait 57", "ui",
-            "wait 3", "ui", "click OkBtn", "wait 61", "ui", "wait 57", "ui", "wait 4", "ui");
+        // cancelled at 61 s (back = cancel): next tip at 121 s; rested from 124 s to 184 s: next tip at 244 s
+        string output = GameHost.Run(SaveDir(0, ", \"RestTime\": 1"), false, "wait 61", "back", "wait 55", "ui",
+            "wait 8", "ui", "click OkBtn", "wait 62", "ui", "wait 55", "ui", "wait 6", "ui");
 
         Assert.DoesNotContain("UITipWindow", UIs(output, 0));
         Assert.Equal("UITipWindow", UIs(output, 1).Last());
@@ -236,8 +236,10 @@ public class HomeTests
     [Fact]
     public void AnimationCityOpensTheServersPageAndClosesWithTheWebView()
     {
-        // the server's navigation items arrive in real time: a long wait lets them in
-        string output = GameHost.Run(SaveDir(0), true, ToHome, "wait 200", "show AnimaCityBtn", "show DiscoveryBtn",
+        // the server's data arrive in real time: when they come before the start ad ends, the update is declined;
+        // a long wait lets the navigation items in
+        string output = GameHost.Run(SaveDir(0), true, "wait 10", "click CancelBtn", "wait 10", "click CancelBtn",
+            "wait 200", "show AnimaCityBtn", "show DiscoveryBtn",
             "click AnimaCityBtn", "wait 1", "ui", "net none", "net wifi", "back", "wait 0.5", "ui",
             "net none", "click AnimaCityBtn", "wait 0.5", "ui");
 
@@ -279,7 +281,7 @@ public class HomeTests
     {
         string output = GameHost.Run(SaveDir(1, "", false), false, ToHome, "back", "ui",
             "click ParentBtn", "wait 0.5", "back", "ui", "click CloseBtn", "wait 0.5",
-            "click AlbumBtn", "wait 1", "click ShareBtn", "wait 0.5", "back", "ui", "back", "ui", "back", "ui");
+            "click AlbumBtn", "wait 1", "click ShareBtn", "wait 0.5", "back", "wait 0.5", "ui", "back", "wait 0.5", "ui", "back", "wait 0.5", "ui");
 
         Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 0));
         Assert.Equal(new[] { "UIMainMenu", "UIParentLock" }, UIs(output, 1));

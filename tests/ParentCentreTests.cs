@@ -1,25 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 // The parent centre behind the parent lock: person centre, about us, feedback, rest time, recommendations, back key.
 public class ParentCentreTests
 {
-    // A save folder whose saved values are the given JSON members (the first-time tip already seen).
+    // A save folder whose saved values are the given JSON members (the first-time tip already seen, the new version
+    // already asked about three times today).
     private static string SaveDir(string prefs = "")
     {
         string dir = Path.Combine(Path.GetTempPath(), "cake-parent-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{ \"CharacteristicSaveKey\": \"1\"" + prefs + " }");
+        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{ \"CharacteristicSaveKey\": \"1\", \"showDownLoadTimesKey"
+            + DateTime.Now.ToShortDateString() + "\": 3" + prefs + " }");
         return dir;
     }
 
     // From the start through the parent lock (its answers clicked by shape id) into the parent centre, then the commands.
     private static string Run(string saveDir, bool server, params string[] commands)
     {
-        List<string> list = new List<string> { "wait 20", "click ParentBtn", "wait 0.5" };
+        // the server's answers arrive in real time: with a server, a longer wait lets them in before the parent centre opens
+        List<string> list = new List<string> { server ? "wait 60" : "wait 20", "click ParentBtn", "wait 0.5" };
         for (int round = 0; round < 12; round++)
         {
             for (int id = 1; id <= 8; id++)
@@ -68,7 +70,7 @@ public class ParentCentreTests
         string birth = DateTime.Now.AddMonths(-months).ToString("yyyy-M-d");
         string output = Run(SaveDir(", \"BabyData\": \"小美/" + birth + "/1/\""), false, "show AgeText", "show NameText");
 
-        Assert.EndsWith(text, Shown(output, "AgeText").Split('|')[0].Trim());
+        Assert.Contains("text=\"" + text + "\"", Shown(output, "AgeText"));
         Assert.Contains("小美", Shown(output, "NameText"));
     }
 
@@ -102,7 +104,7 @@ public class ParentCentreTests
     [Fact]
     public void RecommendToFriendsSharesLinksAndShowsQrCodesBig()
     {
-        string output = Run(SaveDir(), true, "click RecFriendToggle", "wait 1", "click WechatBtn", "wait 1",
+        string output = Run(SaveDir(), true, "click RecFriendToggle", "wait 10", "click WechatBtn", "wait 1",
             "click DownLoadQRBtn", "wait 1", "show QRBtn", "click QRBtn", "wait 1", "show BigImgPanel",
             "net none", "click QQBtn", "wait 0.5", "ui");
 
@@ -136,7 +138,7 @@ public class ParentCentreTests
     [Fact]
     public void AboutUsShowsVersionAndTheServersPages()
     {
-        string output = Run(SaveDir(), true, "click AboutUsToggle", "wait 1", "show VersionText", "show Page1Text",
+        string output = Run(SaveDir(), true, "click AboutUsToggle", "wait 10", "show VersionText", "show Page1Text",
             "show Page2Image");
 
         Assert.Contains("V1.", Shown(output, "VersionText"));

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+using UnityFramework;
 using Xunit;
 
 // The start up to the home screen, the first three steps of the cake (batter, mould, bake), the guest eating it,
@@ -38,6 +40,15 @@ public class StartAndStepTests
     };
 
     private static readonly string[] Bake = { "tap OvenButton", "wait 9" };
+
+    // Jam, cream, a chip and a decoration, each then next; the cake's photo taken, the guest comes.
+    private static readonly string[] Decorate =
+    {
+        "wait 2", "click jam1", "wait 1", "tap brush", "wait 6", "click NextStepBtn", "wait 4",
+        "click creamBag1", "wait 3", "click NextStepBtn", "wait 4",
+        "click chip1", "wait 1", "tap chipCollider", "wait 2", "click NextStepBtn", "wait 4",
+        "click dec2", "wait 1", "tap DecArchor2", "wait 1", "click NextStepBtn", "wait 6"
+    };
 
     private static string Run(params IEnumerable<string>[] parts)
     {
@@ -121,6 +132,21 @@ public class StartAndStepTests
     }
 
     [Fact]
+    public void GuestEatsCakeThenEndingPageLeadsToAlbumAndAgain()
+    {
+        string output = Run(ToHome, Batter(), Mould, Bake, Decorate, new[]
+        {
+            "wait 14", "show EndingPage", "click CakeAlbumBtn", "wait 1", "ui", "back", "click PlayAgainBtn", "wait 4", "ui"
+        });
+        Assert.Contains("[sound] s8_t1", output);
+        Assert.Matches(@"\[sound\] s8_t2_(\d)\n(.*\n)*\[sound\] s8_t3_\1", output);
+        Assert.Contains("EndingPage active=true", output);
+        Assert.Contains("ui UICakeAlbum", output);
+        Assert.StartsWith("UIMakeCakePaste", LastUI(output));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
     public void GuideHintRepeatsAfterEightSecondsWithoutTouch()
     {
         string output = Run(ToHome, new[] { "click MakeCakeBtn", "wait 3", "wait 9" });
@@ -141,5 +167,85 @@ public class StartAndStepTests
 
         output = Run(new[] { "wait 10", "back", "ui" });
         Assert.StartsWith("UIMainMenu", LastUI(output));
+
+        output = Run(ToHome, Batter(), Mould, Bake, Decorate, new[]
+        {
+            "wait 14", "back", "show EndingPage", "back", "wait 2", "ui"
+        });
+        Assert.Contains("no object: EndingPage", output);
+        Assert.StartsWith("UIMainMenu", LastUI(output));
+    }
+
+    [Fact]
+    public void MouldSaysFullOnceUntilItIsEmptiedAgain()
+    {
+        int full = 0;
+        Callback onFull = () => full++;
+        BroadcastManager.AddListener(BroadcastType.FillMould_End, onFull);
+        GameObject go = new GameObject("mould");
+        try
+        {
+            MouldGameObject mould = go.AddComponent<MouldGameObject>();
+            mould.Paste = new GameObject("Paste");
+            mould.Paste.transform.SetParent(go.transform);
+
+            mould.FillMouldState();
+            Assert.False(mould.Paste.activeSelf);
+            mould.SetFillMouldProgress(0.5f);
+            Assert.True(mould.Paste.activeSelf);
+            Assert.Equal(0, full);
+            mould.SetFillMouldProgress(1f);
+            mould.SetFillMouldProgress(1f);
+            Assert.Equal(1, full);
+
+            mould.FillMouldState();
+            mould.SetFillMouldProgress(1f);
+            Assert.Equal(2, full);
+        }
+        finally
+        {
+            BroadcastManager.RemoveListener(BroadcastType.FillMould_End, onFull);
+            Object.Destroy(go);
+        }
+    }
+
+    [Fact]
+    public void BowlPoursOnlyWhenFillingAndReportsLettingGoAsMinusOne()
+    {
+        GameObject go = new GameObject("bowl");
+        try
+        {
+            BowlMotionComponent bowl = go.AddComponent<BowlMotionComponent>();
+            bowl.Content = new GameObject("Content").transform;
+            bowl.Content.SetParent(go.transform);
+            bowl.Paste = new GameObject("Paste");
+            bowl.Paste.transform.SetParent(bowl.Content);
+            bowl.StepContainerLists = new List<StepContanier>();
+            List<float> reports = new List<float>();
+
+            bowl.MakeCakePasteState();
+            bowl.OnPress(Vector2.zero);
+            bowl.InitChooseMouldState();
+            bowl.OnPress(Vector2.zero);
+            bowl.FillMouldState(reports.Add);
+            Assert.Empty(reports);
+
+            for (int i = 0; i < 4 * 30; i++)
+            {
+                Player.Frame();
+                bowl.OnPress(Vector2.zero);
+            }
+            bowl.OnUp(Vector2.zero);
+
+            Assert.Equal(-1f, reports.Last());
+            List<float> poured = reports.Take(reports.Count - 1).ToList();
+            Assert.Equal(1f, poured.Last());
+            Assert.Equal(1, poured.Count(p => p >= 1f));
+            Assert.True(poured.Zip(poured.Skip(1), (a, b) => a < b).All(up => up));
+        }
+        finally
+        {
+            Object.Destroy(go);
+        }
     }
 }

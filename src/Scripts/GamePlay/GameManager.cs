@@ -19,8 +19,8 @@ public class GameManager : MonoBehaviour
     public Cake MainCake { get; private set; }
 
     // 步骤编号（EGAMESTEP 的值）对应的步骤
-    private Dictionary<EGAMESTEP, GameStepBase> _steps = new Dictionary<EGAMESTEP, GameStepBase>();
-    private GameStepBase _currentStep;
+    private Dictionary<EGAMESTEP, IGameStep> _steps = new Dictionary<EGAMESTEP, IGameStep>();
+    private IGameStep _currentStep;
     private EGAMESTEP _currentStepType;
     private bool _switching;
     private UIStartAd _startAd;
@@ -36,7 +36,7 @@ public class GameManager : MonoBehaviour
         MainIsLandScreen = LoadScene("MainIsLandScreen").GetComponent<StepScreenArchor>();
         MainCake = new Cake();
 
-        GameStepBase welcome = CreateStep<GameEatCakeStep>(EGAMESTEP.EatCake);
+        IGameStep welcome = CreateStep<GameEatCakeStep>(EGAMESTEP.EatCake);
         _steps[EGAMESTEP.WelComeStep] = welcome;
         _steps[EGAMESTEP.EatCake] = welcome;
         _steps[EGAMESTEP.MakeCake] = CreateStep<GameMakeCakePasteStep>(EGAMESTEP.MakeCake);

@@ -536,7 +536,16 @@ namespace UnityEngine
                     GameObject prefab = Load(obj, ctx.Source + "#" + (obj["name"] ?? "object"));
                     return t == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(t);
                 }
-                throw new FormatException("an object can't give a " + t.Name);
+                Object asset = Placeholders.Get(t, obj["name"]?.ToString() ?? string.Empty);
+                foreach (JProperty p in obj.Properties())
+                {
+                    FieldInfo f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public);
+                    if (f != null)
+                    {
+                        f.SetValue(asset, Convert(p.Value, f.FieldType, ctx));
+                    }
+                }
+                return asset;
             }
             string s = token.ToString();
             if (s.StartsWith("@") || (sceneType && !s.StartsWith("$")))

@@ -97,7 +97,11 @@ namespace UnityFramework
         /// </summary>
         public void LoadUI(EUITYPE type)
         {
-            GetOrCreate(type);
+            UIBase ui = GetOrCreate(type);
+            if (ui != null && !ui.IsVisible)
+            {
+                ui.gameObject.SetActive(false);
+            }
         }
 
         /// <summary>
@@ -218,7 +222,6 @@ namespace UnityFramework
             ui.UIType = type;
             _uis[type] = ui;
             ui.OnCreate();
-            go.SetActive(false);
             return ui;
         }
 

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityFramework;
@@ -16,20 +15,19 @@ public class UIRest : UIBase
     /// </summary>
     public int RestSeconds = 60;
 
-    private int _leftSeconds;
+    private float _endTime;
 
     public override void OnVisible()
     {
         base.OnVisible();
-        _leftSeconds = RestSeconds;
-        StartCoroutine(CountDown());
+        _endTime = Time.time + RestSeconds;
+        ShowTime(RestSeconds);
         AudioManager.Instance.PushMusic();
     }
 
     public override void OnStop()
     {
         base.OnStop();
-        StopAllCoroutines();
         AudioManager.Instance.PlayMusic();
         BroadcastManager.Broadcast<bool>(MsgRestUIShown, false);
     }
@@ -39,14 +37,21 @@ public class UIRest : UIBase
         //休息中不能返回
     }
 
-    IEnumerator CountDown()
+    void Update()
     {
-        while (_leftSeconds > 0)
+        int left = Mathf.CeilToInt(_endTime - Time.time);
+        if (left > 0)
         {
-            TimeText.text = string.Format("{0:D2}:{1:D2}", _leftSeconds / 60, _leftSeconds % 60);
-            yield return new WaitForSeconds(1);
-            _leftSeconds--;
+            ShowTime(left);
         }
-        UIManager.Instance.CloseUI(this);
+        else
+        {
+            UIManager.Instance.CloseUI(this);
+        }
+    }
+
+    void ShowTime(int seconds)
+    {
+        TimeText.text = string.Format("{0:D2}:{1:D2}", seconds / 60, seconds % 60);
     }
 }
