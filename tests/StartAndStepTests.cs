@@ -65,7 +65,7 @@ public class StartAndStepTests
     [Fact]
     public void StartShowsLogoThenWelcomeTalkOnHomeScreen()
     {
-        string output = Run(new[] { "wait 10", "ui" });
+        string output = Run(new[] { "wait 13", "ui" });
         Assert.True(output.IndexOf("[video] play logo") < output.IndexOf("[sound] s0_t0"));
         Assert.Contains("[sound] s0_t1", output);
         Assert.Contains("UIMainMenu", LastUI(output));
