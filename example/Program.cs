@@ -28,7 +28,6 @@ namespace Example
                 {
                     Console.WriteLine("the content server's port is taken: using the server already there");
                 }
-                WaitForServer(port);
             }
             new GameObject("GameManager").AddComponent<GameManager>();
             Player.Frame();
@@ -56,20 +55,6 @@ namespace Example
             }
             StubServer.ContentServer.Stop();
             return 0;
-        }
-
-        // Waits until the server answers, so that the game's first requests find it ready.
-        private static void WaitForServer(int port)
-        {
-            System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:" + port + "/");
-            request.Proxy = null;
-            try
-            {
-                request.GetResponse().Close();
-            }
-            catch (System.Net.WebException)
-            {
-            }
         }
 
         private static void Run(string line)
@@ -140,6 +125,11 @@ namespace Example
             {
                 Player.Frame();
                 Thread.Sleep(1);
+                // downloads get real time: the game clock waits for them (at most 10 s a frame)
+                for (int w = 0; w < 10000 && NetworkManager.Pending > 0; w++)
+                {
+                    Thread.Sleep(1);
+                }
             }
         }
 

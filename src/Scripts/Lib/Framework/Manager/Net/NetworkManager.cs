@@ -17,6 +17,12 @@ namespace UnityFramework
         private const string PartSuffix = ".part";
 
         private readonly Queue<HttpHandle> _finished = new Queue<HttpHandle>();
+        private static int _pending;
+
+        public static int Pending
+        {
+            get { return _pending; }
+        }
 
         public void OnSingletonInit()
         {
@@ -72,6 +78,7 @@ namespace UnityFramework
         private void Start(HttpHandle handle)
         {
             handle.State = EHTTPHANDLESTATE.prepare;
+            Interlocked.Increment(ref _pending);
             Thread thread = new Thread(() => Run(handle));
             thread.IsBackground = true;
             thread.Start();
@@ -101,6 +108,7 @@ namespace UnityFramework
             {
                 _finished.Enqueue(handle);
             }
+            Interlocked.Decrement(ref _pending);
         }
 
         private static HttpWebRequest CreateRequest(HttpHandle handle)

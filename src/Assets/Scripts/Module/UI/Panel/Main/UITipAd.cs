@@ -132,7 +132,7 @@ public class UITipAd : UIBase
     {
 
         if (ProxyNetData.Instance.PopAdInfo != null
-            && TodayShowedTimes() <= ProxyNetData.Instance.PopAdInfo.number)
+            && TodayShowedTimes() < ProxyNetData.Instance.PopAdInfo.number)
         {
             this.CharacteristicRoot.SetActive(false);
             Texture2D tipAdTexture = GetTipAdPic(ProxyNetData.Instance.PopAdInfo.ImageURL);
