@@ -11,29 +11,8 @@ public class DecorateStepTests
     // From the start through batter, mould (mouldIndex in the list) and baking, up to the brush step.
     private static IEnumerable<string> ToBrush(int mouldIndex = 3)
     {
-        yield return "wait 10";
-        yield return "click CharacteristicCloseBtn";
-        yield return "click MakeCakeBtn";
-        yield return "wait 3";
-        foreach (string ingredient in new[] { "egg", "milk", "flour", "sugar", "butter" })
-        {
-            yield return "tap " + ingredient;
-            yield return "wait 1";
-            yield return "tap " + ingredient;
-            yield return "wait 1";
-            yield return "tap " + ingredient;
-            yield return "wait 2";
-        }
-        for (int i = 0; i < 3; i++)
-        {
-            yield return "drag beater to 590 410 1";
-            yield return "drag beater to 745 410 1";
-        }
-        foreach (string command in new[] { "wait 5", "click mould" + mouldIndex, "wait 1", "click NextStepBtn", "wait 2.5",
-            "drag bowl to bowl 4", "wait 5", "tap OvenButton", "wait 11" })
-        {
-            yield return command;
-        }
+        return StartAndStepTests.ToHome.Concat(StartAndStepTests.Batter()).Concat(StartAndStepTests.MouldAt(mouldIndex))
+            .Concat(StartAndStepTests.Bake).Concat(new[] { "wait 2" });
     }
 
     private static readonly string[] Brush = { "click jam3", "wait 1", "tap brush", "wait 5", "click NextStepBtn", "wait 4" };
@@ -43,13 +22,6 @@ public class DecorateStepTests
     private static string Run(params IEnumerable<string>[] parts)
     {
         return GameHost.Run(false, parts.SelectMany(p => p).ToArray());
-    }
-
-    // The UIs listed by the last "ui" command, topmost last.
-    private static string LastUI(string output)
-    {
-        string tail = output.Substring(output.LastIndexOf("> ui"));
-        return string.Join(",", tail.Split('\n').Where(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()));
     }
 
     // What each run of the command printed (up to the next command), in order.
@@ -72,7 +44,7 @@ public class DecorateStepTests
         Assert.Contains("[sound] s4_n0_4", output);
         Assert.Equal(1, output.Split('\n').Count(l => l.Trim() == "[sound] s4_s0"));
         Assert.Contains("[umeng] event game_6_liquid 4", output);
-        Assert.StartsWith("UIChooseCoat", LastUI(output));
+        Assert.Equal("UIChooseCoat", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -82,7 +54,7 @@ public class DecorateStepTests
         string output = Run(ToBrush(), new[] { "click LastStepBtn", "wait 4", "show cake04", "ui" });
         Assert.Contains("[umeng] event game_back 2", output);
         Assert.Contains("no object: cake04", output);
-        Assert.StartsWith("UIChooseMould", LastUI(output));
+        Assert.Equal("UIChooseMould", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -96,11 +68,11 @@ public class DecorateStepTests
         Assert.Contains("no object: NextStepBtn", shown[0]);
         Assert.Contains("NextStepBtn active=true", shown[1]);
         Assert.Contains("[umeng] event game_7_jam 3", output);
-        Assert.StartsWith("UIPlantChip", LastUI(output));
+        Assert.Equal("UIPlantChip", GameHost.UIs(output)[0]);
 
         output = Run(ToBrush(), Brush, new[] { "click LastStepBtn", "wait 4", "ui" });
         Assert.Contains("[umeng] event game_back 3", output);
-        Assert.StartsWith("UIBrushCake", LastUI(output));
+        Assert.Equal("UIBrushCake", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -111,7 +83,7 @@ public class DecorateStepTests
         Assert.Contains("[sound] s6_n0_2", output);
         Assert.Contains("cake04/chipCollider/chipRoot/chip2 active=true", output);
         Assert.Contains("[umeng] event game_8_candy 2", output);
-        Assert.StartsWith("UIPlantDecorate", LastUI(output));
+        Assert.Equal("UIPlantDecorate", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -128,7 +100,7 @@ public class DecorateStepTests
         Assert.Contains("cake06/chipCollider/chipRoot/chip1 active=true", chip[0]);
         Assert.Contains("no object: chipRoot/chip1", chip[1]);
         Assert.Contains("[umeng] event game_back 4", output);
-        Assert.StartsWith("UIChooseCoat", LastUI(output));
+        Assert.Equal("UIChooseCoat", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -143,7 +115,7 @@ public class DecorateStepTests
         Assert.Contains("[sound] s7_s0", output);
         Assert.Contains("DecArchor2/decorate3(Clone) active=true", output);
         Assert.Contains("[umeng] event game_done", output);
-        Assert.StartsWith("UIEatCake", LastUI(output));
+        Assert.Equal("UIEatCake", GameHost.UIs(output)[0]);
         string[] works = Directory.GetFiles(Path.Combine(save, "MyWork"), "mxszdg*.png");
         Assert.Single(works);
         Assert.Contains(Path.GetFileName(works[0]), File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
@@ -160,7 +132,7 @@ public class DecorateStepTests
         Assert.Contains("no object: NextStepBtn", output);
         Assert.Contains("[umeng] event game_back 5", output);
         Assert.Contains("no object: chipRoot/chip2", output);
-        Assert.StartsWith("UIPlantChip", LastUI(output));
+        Assert.Equal("UIPlantChip", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -168,9 +140,9 @@ public class DecorateStepTests
     {
         string output = Run(ToBrush(), Brush, new[] { "click HomeBtn", "wait 4", "ui" });
         Assert.Contains("[umeng] event game_home", output);
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
 
         output = Run(ToBrush(), Brush, Coat, Chips, new[] { "back", "wait 4", "ui" });
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
     }
 }

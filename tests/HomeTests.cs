@@ -46,23 +46,6 @@ public class HomeTests
         }
     }
 
-    // The open UIs that the n-th "ui" command printed (from 0; -1 the last).
-    private static string[] UIs(string output, int n = -1)
-    {
-        string[] blocks = output.Split(new[] { "> ui\n" }, StringSplitOptions.None).Skip(1).ToArray();
-        string block = blocks[n < 0 ? blocks.Length + n : n];
-        return block.Split('\n').TakeWhile(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()).ToArray();
-    }
-
-    // The line that the n-th "show NAME" printed (from 0; -1 the last).
-    private static string Shown(string output, string name, int n = -1)
-    {
-        string[] lines = output.Split('\n');
-        int[] at = Enumerable.Range(0, lines.Length).Where(i => lines[i].Trim() == "> show " + name).ToArray();
-        int index = at[n < 0 ? at.Length + n : n];
-        return lines[index + 1];
-    }
-
     [Fact]
     public void AlbumShowsWorksSavesToPhotosSharesAndMakesACake()
     {
@@ -71,14 +54,14 @@ public class HomeTests
             "click LoadBtn", "wait 0.5", "click ShareBtn", "wait 0.5", "ui", "show MyWorkImg", "click CloseBtn",
             "click MakeCakeBtn", "wait 3", "ui");
 
-        Assert.Equal(new[] { "UIMainMenu", "UICakeAlbum" }, UIs(output, 0));
-        Assert.Contains("当前共有2个作品", Shown(output, "CornorTip"));
+        Assert.Equal(new[] { "UIMainMenu", "UICakeAlbum" }, GameHost.UIs(output, 0));
+        Assert.Contains("当前共有2个作品", GameHost.Shown(output, "CornorTip"));
         Assert.Contains("[phone] SaveImageToPhotoAlbum(" + Path.Combine(save, "MyWork") + "/work0.png)", output);
         Assert.Contains("work0.png,1", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
-        Assert.Contains("UISharePanel", UIs(output, 1));
-        Assert.Contains("picture=work0.png", Shown(output, "MyWorkImg"));
-        Assert.Contains("UIMakeCakePaste", UIs(output));
-        Assert.DoesNotContain("UICakeAlbum", UIs(output));
+        Assert.Contains("UISharePanel", GameHost.UIs(output, 1));
+        Assert.Contains("picture=work0.png", GameHost.Shown(output, "MyWorkImg"));
+        Assert.Contains("UIMakeCakePaste", GameHost.UIs(output));
+        Assert.DoesNotContain("UICakeAlbum", GameHost.UIs(output));
     }
 
     [Fact]
@@ -90,11 +73,11 @@ public class HomeTests
             .Concat(new[] { "wait 1", "click WorkBtn", "wait 1", "show EditBtn", "click EditBtn", "show LoadBtn",
                 "click DelBtn", "wait 1", "show CornorTip", "click OKBtn", "show DelBtn", "show LoadBtn" }).ToArray());
 
-        Assert.Contains("active=true", Shown(output, "EditBtn"));
-        Assert.Contains("no object", Shown(output, "LoadBtn", 0));
-        Assert.Contains("当前共有2个作品", Shown(output, "CornorTip"));
-        Assert.Contains("no object", Shown(output, "DelBtn"));
-        Assert.Contains("active=true", Shown(output, "LoadBtn"));
+        Assert.Contains("active=true", GameHost.Shown(output, "EditBtn"));
+        Assert.Contains("no object", GameHost.Shown(output, "LoadBtn", 0));
+        Assert.Contains("当前共有2个作品", GameHost.Shown(output, "CornorTip"));
+        Assert.Contains("no object", GameHost.Shown(output, "DelBtn"));
+        Assert.Contains("active=true", GameHost.Shown(output, "LoadBtn"));
         Assert.False(File.Exists(Path.Combine(save, "MyWork", "work0.png")));
         Assert.DoesNotContain("work0.png", File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
     }
@@ -109,11 +92,11 @@ public class HomeTests
             "drag 1000 400 to 300 400 0.5", "wait 0.5", "show ShareBtn",
             "drag 300 400 to 1000 400 0.5", "wait 0.5", "show ShareBtn");
 
-        Assert.Contains("active=true", Shown(output, "Page2"));
-        Assert.Contains("picture=work1.png", Shown(output, "ShareBtn", 0));
-        Assert.Contains("picture=work1.png", Shown(output, "ShareBtn", 1));
-        Assert.Contains("picture=work0.png", Shown(output, "ShareBtn", 2));
-        Assert.Contains("picture=work1.png", Shown(output, "ShareBtn", 3));
+        Assert.Contains("active=true", GameHost.Shown(output, "Page2"));
+        Assert.Contains("picture=work1.png", GameHost.Shown(output, "ShareBtn", 0));
+        Assert.Contains("picture=work1.png", GameHost.Shown(output, "ShareBtn", 1));
+        Assert.Contains("picture=work0.png", GameHost.Shown(output, "ShareBtn", 2));
+        Assert.Contains("picture=work1.png", GameHost.Shown(output, "ShareBtn", 3));
     }
 
     [Fact]
@@ -130,15 +113,15 @@ public class HomeTests
         Assert.Contains("[share] WeChat 邀请朋友们一起来玩做蛋糕吧！ " + work, output);
         Assert.Contains("[share] WeChatMoments 邀请朋友们一起来玩做蛋糕吧！ " + work, output);
         Assert.Contains("[share] QZone 猫小帅做蛋糕 " + work, output);
-        Assert.Equal("UITipWindow", UIs(output, 0).Last());
-        Assert.Contains("哦哦,没有网络咯~~", Shown(output, "Content"));
-        Assert.Contains("刷新", Shown(output, "OkText"));
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 0).Last());
+        Assert.Contains("哦哦,没有网络咯~~", GameHost.Shown(output, "Content"));
+        Assert.Contains("刷新", GameHost.Shown(output, "OkText"));
         // the first refresh without network asks again, the second gives up
-        Assert.Equal("UITipWindow", UIs(output, 1).Last());
-        Assert.Equal("UISharePanel", UIs(output, 2).Last());
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 1).Last());
+        Assert.Equal("UISharePanel", GameHost.UIs(output, 2).Last());
         // refresh once the network is back shares after all
         Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("[share] QQ ")));
-        Assert.Equal("UISharePanel", UIs(output).Last());
+        Assert.Equal("UISharePanel", GameHost.UIs(output).Last());
     }
 
     [Fact]
@@ -148,10 +131,10 @@ public class HomeTests
             "show QuestionT" }.Concat(AnswerLock()).Concat(new[] { "wait 1", "ui", "click HomeBtn", "wait 1", "ui" })
             .ToArray());
 
-        Assert.Equal(new[] { "UIMainMenu", "UIParentLock" }, UIs(output, 0));
-        Assert.Contains("text=", Shown(output, "QuestionT"));
-        Assert.Equal(new[] { "UISetting" }, UIs(output, 1));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 2));
+        Assert.Equal(new[] { "UIMainMenu", "UIParentLock" }, GameHost.UIs(output, 0));
+        Assert.Contains("text=", GameHost.Shown(output, "QuestionT"));
+        Assert.Equal(new[] { "UISetting" }, GameHost.UIs(output, 1));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 2));
     }
 
     // The top UI's lock, with its right and one wrong answer.
@@ -210,13 +193,13 @@ public class HomeTests
             "show Content", "click OkBtn", "wait 1", "ui", "show TimeText", "back", "wait 29", "show TimeText",
             "wait 30", "ui");
 
-        Assert.DoesNotContain("UITipWindow", UIs(output, 0));
-        Assert.Equal("UITipWindow", UIs(output, 1).Last());
-        Assert.Contains("休息时间到，让小眼睛休息一下吧！", Shown(output, "Content"));
-        Assert.Equal("UIRest", UIs(output, 2).Last());
-        Assert.Contains("text=\"00:59\"", Shown(output, "TimeText", 0));
-        Assert.Contains("text=\"00:30\"", Shown(output, "TimeText", 1));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 3));
+        Assert.DoesNotContain("UITipWindow", GameHost.UIs(output, 0));
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 1).Last());
+        Assert.Contains("休息时间到，让小眼睛休息一下吧！", GameHost.Shown(output, "Content"));
+        Assert.Equal("UIRest", GameHost.UIs(output, 2).Last());
+        Assert.Contains("text=\"00:59\"", GameHost.Shown(output, "TimeText", 0));
+        Assert.Contains("text=\"00:30\"", GameHost.Shown(output, "TimeText", 1));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 3));
     }
 
     [Fact]
@@ -226,11 +209,11 @@ public class HomeTests
         string output = GameHost.Run(SaveDir(0, ", \"RestTime\": 1"), false, "wait 61", "back", "wait 55", "ui",
             "wait 8", "ui", "click OkBtn", "wait 62", "ui", "wait 55", "ui", "wait 6", "ui");
 
-        Assert.DoesNotContain("UITipWindow", UIs(output, 0));
-        Assert.Equal("UITipWindow", UIs(output, 1).Last());
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 2));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 3));
-        Assert.Equal("UITipWindow", UIs(output, 4).Last());
+        Assert.DoesNotContain("UITipWindow", GameHost.UIs(output, 0));
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 1).Last());
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 2));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 3));
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 4).Last());
     }
 
     [Fact]
@@ -243,14 +226,14 @@ public class HomeTests
             "click AnimaCityBtn", "wait 1", "ui", "net none", "net wifi", "back", "wait 0.5", "ui",
             "net none", "click AnimaCityBtn", "wait 0.5", "ui");
 
-        Assert.Contains("active=true", Shown(output, "AnimaCityBtn"));
-        Assert.Contains("active=true", Shown(output, "DiscoveryBtn"));
+        Assert.Contains("active=true", GameHost.Shown(output, "AnimaCityBtn"));
+        Assert.Contains("active=true", GameHost.Shown(output, "DiscoveryBtn"));
         Assert.Contains("[phone] ShowWebView(http://127.0.0.1:8765/files/animacity.html, 动画城)", output);
-        Assert.Equal("UIAnimaCity", UIs(output, 0).Last());
+        Assert.Equal("UIAnimaCity", GameHost.UIs(output, 0).Last());
         Assert.Contains("[phone] MakeToast(当前无网络)", output);
         Assert.Contains("[phone] CloseWebView()", output);
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 1));
-        Assert.Equal("UITipWindow", UIs(output, 2).Last());
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 1));
+        Assert.Equal("UITipWindow", GameHost.UIs(output, 2).Last());
     }
 
     [Fact]
@@ -258,8 +241,8 @@ public class HomeTests
     {
         string output = GameHost.Run(SaveDir(0), false, ToHome, "show AnimaCityBtn", "show DiscoveryBtn");
 
-        Assert.Contains("no object", Shown(output, "AnimaCityBtn"));
-        Assert.Contains("no object", Shown(output, "DiscoveryBtn"));
+        Assert.Contains("no object", GameHost.Shown(output, "AnimaCityBtn"));
+        Assert.Contains("no object", GameHost.Shown(output, "DiscoveryBtn"));
     }
 
     [Fact]
@@ -270,10 +253,10 @@ public class HomeTests
             "ui");
         string second = GameHost.Run(save, false, ToHome, "ui");
 
-        Assert.Equal(new[] { "UIMainMenu", "UITipAd" }, UIs(first, 0));
-        Assert.Contains("active=true", Shown(first, "CharacteristicRoot"));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(first, 1));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(second));
+        Assert.Equal(new[] { "UIMainMenu", "UITipAd" }, GameHost.UIs(first, 0));
+        Assert.Contains("active=true", GameHost.Shown(first, "CharacteristicRoot"));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(first, 1));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(second));
     }
 
     [Fact]
@@ -283,10 +266,10 @@ public class HomeTests
             "click ParentBtn", "wait 0.5", "back", "ui", "click CloseBtn", "wait 0.5",
             "click AlbumBtn", "wait 1", "click ShareBtn", "wait 0.5", "back", "wait 0.5", "ui", "back", "wait 0.5", "ui", "back", "wait 0.5", "ui");
 
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 0));
-        Assert.Equal(new[] { "UIMainMenu", "UIParentLock" }, UIs(output, 1));
-        Assert.Equal(new[] { "UIMainMenu", "UICakeAlbum" }, UIs(output, 2));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 3));
-        Assert.Equal(new[] { "UIMainMenu" }, UIs(output, 4));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 0));
+        Assert.Equal(new[] { "UIMainMenu", "UIParentLock" }, GameHost.UIs(output, 1));
+        Assert.Equal(new[] { "UIMainMenu", "UICakeAlbum" }, GameHost.UIs(output, 2));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 3));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 4));
     }
 }

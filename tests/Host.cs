@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,5 +38,21 @@ public static class GameHost
             process.WaitForExit();
             return output;
         }
+    }
+
+    // The open UIs that the n-th "ui" command printed (from 0; -1 the last), topmost last.
+    public static string[] UIs(string output, int n = -1)
+    {
+        string[] blocks = output.Split(new[] { "> ui\n" }, StringSplitOptions.None).Skip(1).ToArray();
+        string block = blocks[n < 0 ? blocks.Length + n : n];
+        return block.Split('\n').TakeWhile(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()).ToArray();
+    }
+
+    // The line that the n-th "show NAME" printed (from 0; -1 the last).
+    public static string Shown(string output, string name, int n = -1)
+    {
+        string[] lines = output.Split('\n');
+        int[] at = Enumerable.Range(0, lines.Length).Where(i => lines[i].Trim() == "> show " + name).ToArray();
+        return lines[at[n < 0 ? at.Length + n : n] + 1];
     }
 }

@@ -30,21 +30,6 @@ public class NetworkTests
         return ", \"showDownLoadTimesKey" + Today + "\": 3, \"tipAdShowTimesKey" + Today + "\": " + popAdShows;
     }
 
-    // The line that the last "show NAME" printed.
-    private static string Shown(string output, string name)
-    {
-        string[] lines = output.Split('\n');
-        int i = Array.FindLastIndex(lines, l => l.Trim() == "> show " + name);
-        return i >= 0 && i + 1 < lines.Length ? lines[i + 1] : string.Empty;
-    }
-
-    // The open UIs that the n-th "ui" command printed.
-    private static string UIs(string output, int n)
-    {
-        string block = output.Split(new[] { "> ui\n" }, StringSplitOptions.None)[n + 1];
-        return string.Join(",", block.Split('\n').TakeWhile(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()));
-    }
-
     private static int Count(string output, string text)
     {
         return Regex.Matches(output, Regex.Escape(text)).Count;
@@ -56,12 +41,12 @@ public class NetworkTests
         string output = GameHost.Run(SaveDir(Asked()), true, "wait 3.5", "ui", "show AdImage", "show CloseAdBtn/Text", "wait 2",
             "show CloseAdBtn/Text", "click AdImage", "back", "wait 4", "ui");
 
-        Assert.Equal("UIStartAd", UIs(output, 0));
-        Assert.Contains("picture=start_ad_big.png", Shown(output, "AdImage"));
+        Assert.Equal(new[] { "UIStartAd" }, GameHost.UIs(output, 0));
+        Assert.Contains("picture=start_ad_big.png", GameHost.Shown(output, "AdImage"));
         Assert.Contains("跳过:5秒", output);
-        Assert.Contains("跳过:3秒", Shown(output, "CloseAdBtn/Text"));
+        Assert.Contains("跳过:3秒", GameHost.Shown(output, "CloseAdBtn/Text"));
         Assert.Contains("[phone] ShowWebView(http://127.0.0.1:8765/files/start_ad.html, 猫小帅动画新片)", output);
-        Assert.DoesNotContain("UIStartAd", UIs(output, 1));
+        Assert.DoesNotContain("UIStartAd", GameHost.UIs(output, 1));
     }
 
     [Fact]
@@ -76,7 +61,7 @@ public class NetworkTests
         Assert.Equal(4, Count(first, "Get Pic Success"));
         Assert.True(File.Exists(Path.Combine(save, "NetPic", "start_ad_big.png")));
         Assert.Equal(0, Count(again, "Get Pic Success"));
-        Assert.Contains("picture=start_ad_big.png", Shown(again, "AdImage"));
+        Assert.Contains("picture=start_ad_big.png", GameHost.Shown(again, "AdImage"));
     }
 
     [Fact]
@@ -88,16 +73,16 @@ public class NetworkTests
             up, "wait 1", up, "wait 1", up, "show bottomTip", "wait 2", "show Grid/2/title", up, "wait 2", "show bottomTip",
             "click Grid/2", "back", "click backBtn", "wait 1", "ui");
 
-        Assert.Contains("猫小帅儿歌", Shown(output, "AdItem/title"));
-        Assert.Contains("picture=news_11.png", Shown(output, "NewsItem/image"));
-        Assert.Contains("56 人阅读", Shown(output, "Grid/1/readCount"));
-        Assert.Contains("释放刷新", Shown(output, "topTip"));
+        Assert.Contains("猫小帅儿歌", GameHost.Shown(output, "AdItem/title"));
+        Assert.Contains("picture=news_11.png", GameHost.Shown(output, "NewsItem/image"));
+        Assert.Contains("56 人阅读", GameHost.Shown(output, "Grid/1/readCount"));
+        Assert.Contains("释放刷新", GameHost.Shown(output, "topTip"));
         Assert.Equal(2, Count(output, "\"recent\":"));
         Assert.Contains("释放加载更多", output);
-        Assert.Contains("奶油怎么打", Shown(output, "Grid/2/title"));
-        Assert.Contains("我是有底线的", Shown(output, "bottomTip"));
+        Assert.Contains("奶油怎么打", GameHost.Shown(output, "Grid/2/title"));
+        Assert.Contains("我是有底线的", GameHost.Shown(output, "bottomTip"));
         Assert.Contains("[phone] ShowWebView(http://127.0.0.1:8765/files/news_15.html, 奶油怎么打)", output);
-        Assert.Equal("UIMainMenu", UIs(output, 0));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 0));
     }
 
     [Fact]
@@ -107,11 +92,11 @@ public class NetworkTests
         string first = GameHost.Run(save, true, "wait 12", "ui", "show FrameImage", "click TipClickBtn", "back", "wait 5", "ui");
         string again = GameHost.Run(save, true, "wait 12", "ui");
 
-        Assert.Equal("UIMainMenu,UITipAd", UIs(first, 0));
-        Assert.Contains("picture=pop_ad.png", Shown(first, "FrameImage"));
+        Assert.Equal(new[] { "UIMainMenu", "UITipAd" }, GameHost.UIs(first, 0));
+        Assert.Contains("picture=pop_ad.png", GameHost.Shown(first, "FrameImage"));
         Assert.Contains("[phone] ShowWebView(http://127.0.0.1:8765/files/pop_ad.html, 新年礼包)", first);
-        Assert.Equal("UIMainMenu", UIs(first, 1));
-        Assert.Equal("UIMainMenu", UIs(again, 0));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(first, 1));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(again, 0));
     }
 
     [Fact]
@@ -121,16 +106,16 @@ public class NetworkTests
         string output = GameHost.Run(save, true, "wait 10", "ui", "show Content", "show LittleTitle", "click OkBtn", "ui",
             "show ProValue", "wait 10", "ui");
 
-        Assert.Equal("UITipWindow", UIs(output, 0));
-        Assert.Contains("发现新版本", Shown(output, "Content"));
-        Assert.Contains("新增水果蛋糕", Shown(output, "LittleTitle"));
-        Assert.Contains("UIDownloadApk", UIs(output, 1));
-        Assert.Contains("text=\"0%\"", Shown(output, "ProValue"));
+        Assert.Equal(new[] { "UITipWindow" }, GameHost.UIs(output, 0));
+        Assert.Contains("发现新版本", GameHost.Shown(output, "Content"));
+        Assert.Contains("新增水果蛋糕", GameHost.Shown(output, "LittleTitle"));
+        Assert.Contains("UIDownloadApk", GameHost.UIs(output, 1));
+        Assert.Contains("text=\"0%\"", GameHost.Shown(output, "ProValue"));
         string apk = Path.Combine(save, "Apk", "1.1.0.apk");
         Assert.Contains("[phone] InstallApk(" + apk + ")", output);
         Assert.Equal(new FileInfo(Path.Combine(StubServer.ContentServer.Folder, "files", "cake_1.1.0.apk")).Length,
             new FileInfo(apk).Length);
-        Assert.Equal("UIMainMenu", UIs(output, 2));
+        Assert.Equal(new[] { "UIMainMenu" }, GameHost.UIs(output, 2));
     }
 
     [Fact]
@@ -140,8 +125,8 @@ public class NetworkTests
         string output = GameHost.Run(save, true, "wait 10", "net mobile", "click OkBtn", "show Content", "show OkText",
             "click OkBtn", "wait 1");
 
-        Assert.Contains("当前非WiFi网络", Shown(output, "Content"));
-        Assert.Contains("继续下载", Shown(output, "OkText"));
+        Assert.Contains("当前非WiFi网络", GameHost.Shown(output, "Content"));
+        Assert.Contains("继续下载", GameHost.Shown(output, "OkText"));
         Assert.Contains("[phone] InstallApk(" + Path.Combine(save, "Apk", "1.1.0.apk") + ")", output);
     }
 
@@ -150,8 +135,8 @@ public class NetworkTests
     {
         string output = GameHost.Run(SaveDir(Asked()), true, "wait 15", "ui");
 
-        Assert.DoesNotContain("UITipWindow", UIs(output, 0));
-        Assert.Contains("UIMainMenu", UIs(output, 0));
+        Assert.DoesNotContain("UITipWindow", GameHost.UIs(output, 0));
+        Assert.Contains("UIMainMenu", GameHost.UIs(output, 0));
     }
 
     [Fact]
@@ -161,12 +146,12 @@ public class NetworkTests
             () => GameHost.Run(SaveDir(Asked()), false, "wait 10", "ui", "show OkText", "show CancelBtn", "net mobile",
                 "click OkBtn", "show Content", "click CancelBtn", "ui", "show LittleTitle"));
 
-        Assert.Equal("UITipWindow", UIs(output, 0));
-        Assert.Contains("马上更新", Shown(output, "OkText"));
-        Assert.Contains("no object", Shown(output, "CancelBtn"));
+        Assert.Equal(new[] { "UITipWindow" }, GameHost.UIs(output, 0));
+        Assert.Contains("马上更新", GameHost.Shown(output, "OkText"));
+        Assert.Contains("no object", GameHost.Shown(output, "CancelBtn"));
         Assert.Contains("当前非WiFi网络", output);
-        Assert.Equal("UITipWindow", UIs(output, 1));
-        Assert.Contains("更新版本后才可以继续使用哦", Shown(output, "LittleTitle"));
+        Assert.Equal(new[] { "UITipWindow" }, GameHost.UIs(output, 1));
+        Assert.Contains("更新版本后才可以继续使用哦", GameHost.Shown(output, "LittleTitle"));
     }
 
     [Theory]

@@ -34,14 +34,6 @@ public class ParentCentreTests
         return GameHost.Run(saveDir, server, list.ToArray());
     }
 
-    // The lines that "show NAME" printed for the object named.
-    private static string Shown(string output, string name)
-    {
-        string[] lines = output.Split('\n');
-        int i = Array.FindLastIndex(lines, l => l.Trim() == "> show " + name);
-        return i >= 0 && i + 1 < lines.Length ? lines[i + 1] : string.Empty;
-    }
-
     [Fact]
     public void PersonCentreSavesNameBirthdaySexAndPortrait()
     {
@@ -52,12 +44,12 @@ public class ParentCentreTests
 
         Assert.Contains("ui UISetting", output);
         Assert.Contains("[phone] SettingAvaterFormMobile(DeviceEventHandle, OnAvaterCallBack, userHeadImage.png, 2)", output);
-        Assert.Contains("小美", Shown(output, "NameText"));
-        Assert.DoesNotContain("\U0001F382", Shown(output, "NameText"));
-        Assert.Contains("0个月", Shown(output, "AgeText"));
-        Assert.Contains("active", Shown(output, "GirlFrame"));
-        Assert.Contains("no object", Shown(output, "BoyFrame"));
-        Assert.Contains("userHeadImage", Shown(output, "PortraitImg"));
+        Assert.Contains("小美", GameHost.Shown(output, "NameText"));
+        Assert.DoesNotContain("\U0001F382", GameHost.Shown(output, "NameText"));
+        Assert.Contains("0个月", GameHost.Shown(output, "AgeText"));
+        Assert.Contains("active", GameHost.Shown(output, "GirlFrame"));
+        Assert.Contains("no object", GameHost.Shown(output, "BoyFrame"));
+        Assert.Contains("userHeadImage", GameHost.Shown(output, "PortraitImg"));
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -70,8 +62,8 @@ public class ParentCentreTests
         string birth = DateTime.Now.AddMonths(-months).ToString("yyyy-M-d");
         string output = Run(SaveDir(", \"BabyData\": \"小美/" + birth + "/1/\""), false, "show AgeText", "show NameText");
 
-        Assert.Contains("text=\"" + text + "\"", Shown(output, "AgeText"));
-        Assert.Contains("小美", Shown(output, "NameText"));
+        Assert.Contains("text=\"" + text + "\"", GameHost.Shown(output, "AgeText"));
+        Assert.Contains("小美", GameHost.Shown(output, "NameText"));
     }
 
     [Fact]
@@ -81,11 +73,11 @@ public class ParentCentreTests
         string first = Run(saveDir, false, "click RestTimeToggle", "wait 0.5", "show BottomTip", "click Time20", "show Time");
         string again = Run(saveDir, false, "click RestTimeToggle", "wait 0.5", "show Time20/Choosed", "show Time");
 
-        Assert.Contains("no object", Shown(first, "BottomTip"));
+        Assert.Contains("no object", GameHost.Shown(first, "BottomTip"));
         Assert.Contains("[umeng] event parents_rest 3", first);
-        Assert.Contains("20分钟", Shown(first, "Time"));
-        Assert.Contains("20分钟", Shown(again, "Time"));
-        Assert.DoesNotContain("no object", Shown(again, "Time20/Choosed"));
+        Assert.Contains("20分钟", GameHost.Shown(first, "Time"));
+        Assert.Contains("20分钟", GameHost.Shown(again, "Time"));
+        Assert.DoesNotContain("no object", GameHost.Shown(again, "Time20/Choosed"));
     }
 
     [Fact]
@@ -95,10 +87,10 @@ public class ParentCentreTests
             "type Message 好玩", "show CountText", "click SubmitBtn",
             "type Message 宝宝很喜欢做蛋糕", "net none", "click SubmitBtn", "show LoadingMask");
 
-        Assert.Contains("2/100", Shown(output, "CountText"));
+        Assert.Contains("2/100", GameHost.Shown(output, "CountText"));
         Assert.Contains("[phone] MakeToast(请输入3-100字！)", output);
         Assert.Contains("[phone] MakeToast(当前无网络)", output);
-        Assert.Contains("no object", Shown(output, "LoadingMask"));
+        Assert.Contains("no object", GameHost.Shown(output, "LoadingMask"));
     }
 
     [Fact]
@@ -110,8 +102,8 @@ public class ParentCentreTests
 
         Assert.Contains("[share] WeChat", output);
         Assert.Contains("http://127.0.0.1:8765/files/share.html", output);
-        Assert.Contains("qr_download", Shown(output, "QRBtn"));
-        Assert.Contains("no object", Shown(output, "BigImgPanel"));
+        Assert.Contains("qr_download", GameHost.Shown(output, "QRBtn"));
+        Assert.Contains("no object", GameHost.Shown(output, "BigImgPanel"));
         Assert.Contains("ui UITipWindow", output);
     }
 
@@ -121,7 +113,7 @@ public class ParentCentreTests
         string output = Run(SaveDir(), true, "click RecAppToggle", "wait 1", "show AdItem0/Name",
             "click AppItem(Clone)", "wait 0.5", "back", "wait 0.5", "ui");
 
-        Assert.Contains("猫小帅故事", Shown(output, "AdItem0/Name"));
+        Assert.Contains("猫小帅故事", GameHost.Shown(output, "AdItem0/Name"));
         Assert.Contains("[phone] ShowWebView(http://127.0.0.1:8765/files/app_pizza.html, 猫小帅做披萨)", output);
         Assert.Contains("[phone] CloseWebView()", output);
         Assert.Contains("ui UISetting", output.Substring(output.LastIndexOf("> ui", StringComparison.Ordinal)));
@@ -132,7 +124,7 @@ public class ParentCentreTests
     {
         string output = Run(SaveDir(), false, "show RecAppToggle");
 
-        Assert.Contains("no object", Shown(output, "RecAppToggle"));
+        Assert.Contains("no object", GameHost.Shown(output, "RecAppToggle"));
     }
 
     [Fact]
@@ -141,9 +133,9 @@ public class ParentCentreTests
         string output = Run(SaveDir(), true, "click AboutUsToggle", "wait 10", "show VersionText", "show Page1Text",
             "show Page2Image");
 
-        Assert.Contains("V1.", Shown(output, "VersionText"));
-        Assert.Contains("猫小帅和小朋友一起做蛋糕", Shown(output, "Page1Text"));
-        Assert.Contains("about_2", Shown(output, "Page2Image"));
+        Assert.Contains("V1.", GameHost.Shown(output, "VersionText"));
+        Assert.Contains("猫小帅和小朋友一起做蛋糕", GameHost.Shown(output, "Page1Text"));
+        Assert.Contains("about_2", GameHost.Shown(output, "Page2Image"));
     }
 
     [Fact]

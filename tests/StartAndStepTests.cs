@@ -9,10 +9,10 @@ using Xunit;
 public class StartAndStepTests
 {
     // Start ad (the logo video, no server), loading, welcome talk; the first-time tip closed.
-    private static readonly string[] ToHome = { "wait 10", "click CharacteristicCloseBtn" };
+    internal static readonly string[] ToHome = { "wait 10", "click CharacteristicCloseBtn" };
 
     // Five ingredients tapped into the bowl (three taps each), then the whisk stirred across the bowl.
-    private static IEnumerable<string> Batter()
+    internal static IEnumerable<string> Batter()
     {
         yield return "click MakeCakeBtn";
         yield return "wait 3";
@@ -33,13 +33,15 @@ public class StartAndStepTests
         yield return "wait 5";
     }
 
-    // Mould 04 picked, the bowl held over it until it is full.
-    private static readonly string[] Mould =
-    {
-        "click mould3", "wait 1", "click NextStepBtn", "wait 2.5", "drag bowl to bowl 4", "wait 5"
-    };
+    // Mould 04 (the fourth in the list) picked, the bowl held over it until it is full.
+    private static readonly string[] Mould = MouldAt(3);
 
-    private static readonly string[] Bake = { "tap OvenButton", "wait 9" };
+    internal static readonly string[] Bake = { "tap OvenButton", "wait 9" };
+
+    internal static string[] MouldAt(int index)
+    {
+        return new[] { "click mould" + index, "wait 1", "click NextStepBtn", "wait 2.5", "drag bowl to bowl 4", "wait 5" };
+    }
 
     // Jam, cream, a chip and a decoration, each then next; the cake's photo taken, the guest comes.
     private static readonly string[] Decorate =
@@ -55,20 +57,13 @@ public class StartAndStepTests
         return GameHost.Run(false, parts.SelectMany(p => p).ToArray());
     }
 
-    // The UIs listed by the last "ui" command.
-    private static string LastUI(string output)
-    {
-        string tail = output.Substring(output.LastIndexOf("> ui"));
-        return string.Join(",", tail.Split('\n').Where(l => l.StartsWith("ui ")).Select(l => l.Substring(3).Trim()));
-    }
-
     [Fact]
     public void StartShowsLogoThenWelcomeTalkOnHomeScreen()
     {
         string output = Run(new[] { "wait 13", "ui" });
         Assert.True(output.IndexOf("[video] play logo") < output.IndexOf("[sound] s0_t0"));
         Assert.Contains("[sound] s0_t1", output);
-        Assert.Contains("UIMainMenu", LastUI(output));
+        Assert.Contains("UIMainMenu", GameHost.UIs(output));
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -81,7 +76,7 @@ public class StartAndStepTests
             Assert.Contains("[sound] s1_n0_" + i, output);
         }
         Assert.Contains("[sound] s1_s4", output);
-        Assert.StartsWith("UIChooseMould", LastUI(output));
+        Assert.Equal("UIChooseMould", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -91,7 +86,7 @@ public class StartAndStepTests
         string output = Run(ToHome, Batter(), Mould, new[] { "ui" });
         Assert.Contains("[sound] s2_n0_4", output);
         Assert.Contains("[umeng] event game_3_molds 4", output);
-        Assert.StartsWith("UIBakeCake", LastUI(output));
+        Assert.Equal("UIBakeCake", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -103,14 +98,14 @@ public class StartAndStepTests
             "click mould3", "wait 1", "click NextStepBtn", "wait 2.5", "click LastStepBtn", "wait 1", "show mould04", "ui"
         });
         Assert.Contains("no object: mould04", output);
-        Assert.StartsWith("UIChooseMould", LastUI(output));
+        Assert.Equal("UIChooseMould", GameHost.UIs(output)[0]);
 
         output = Run(ToHome, Batter(), new[] { "click LastStepBtn", "wait 4", "ui" });
-        Assert.StartsWith("UIMakeCakePaste", LastUI(output));
+        Assert.Equal("UIMakeCakePaste", GameHost.UIs(output)[0]);
 
         output = Run(ToHome, Batter(), new[] { "click HomeBtn", "wait 2", "ui" });
         Assert.Contains("[umeng] event game_home", output);
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -119,7 +114,7 @@ public class StartAndStepTests
         string output = Run(ToHome, Batter(), Mould, Bake, new[] { "ui" });
         Assert.True(output.IndexOf("[sound] s3_s0") < output.IndexOf("[sound] s3_s1"));
         Assert.Contains("Step3Finish", output);
-        Assert.StartsWith("UIBrushCake", LastUI(output));
+        Assert.Equal("UIBrushCake", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -128,7 +123,7 @@ public class StartAndStepTests
     {
         string output = Run(ToHome, Batter(), Mould, new[] { "click HomeBtn", "wait 4", "ui" });
         Assert.DoesNotContain("[sound] s3_s0", output);
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
     }
 
     [Fact]
@@ -142,7 +137,7 @@ public class StartAndStepTests
         Assert.Matches(@"\[sound\] s8_t2_(\d)\n(.*\n)*\[sound\] s8_t3_\1", output);
         Assert.Contains("EndingPage active=true", output);
         Assert.Contains("ui UICakeAlbum", output);
-        Assert.StartsWith("UIMakeCakePaste", LastUI(output));
+        Assert.Equal("UIMakeCakePaste", GameHost.UIs(output)[0]);
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -160,20 +155,20 @@ public class StartAndStepTests
     public void BackKeyOnStepScreensGoesHome()
     {
         string output = Run(ToHome, new[] { "click MakeCakeBtn", "wait 3", "back", "wait 2", "ui" });
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
 
         output = Run(ToHome, Batter(), Mould, new[] { "back", "wait 2", "ui" });
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
 
         output = Run(new[] { "wait 10", "back", "ui" });
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
 
         output = Run(ToHome, Batter(), Mould, Bake, Decorate, new[]
         {
             "wait 14", "back", "show EndingPage", "back", "wait 2", "ui"
         });
         Assert.Contains("no object: EndingPage", output);
-        Assert.StartsWith("UIMainMenu", LastUI(output));
+        Assert.Equal("UIMainMenu", GameHost.UIs(output)[0]);
     }
 
     [Fact]
