@@ -5,15 +5,9 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        public static Sequence Sequence()
-        {
-            return new Sequence();
-        }
+        public static Sequence Sequence() => new Sequence();
 
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            return TweenManager.Kill(targetOrId, complete);
-        }
+        public static int Kill(object targetOrId, bool complete = false) => TweenManager.Kill(targetOrId, complete);
     }
 
     internal static class TweenManager
@@ -25,10 +19,7 @@ namespace DG.Tweening
             UnityEngine.Player.Updated += Update;
         }
 
-        internal static void Add(Tween tween)
-        {
-            _tweens.Add(tween);
-        }
+        internal static void Add(Tween tween) => _tweens.Add(tween);
 
         internal static int Kill(object targetOrId, bool complete)
         {

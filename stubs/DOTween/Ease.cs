@@ -1,50 +1,9 @@
-// Stand-in for DOTween's Ease: the curves a tween can follow (simple forms).
-using System;
-
+// Stand-in for DOTween's Ease: linear, else DOTween's default OutQuad.
 namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic
-    }
-
-    internal static class EaseCurve
-    {
-        public static float Evaluate(Ease ease, float t)
-        {
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return t;
-                case Ease.InSine:
-                    return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine:
-                    return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine:
-                    return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    return (t - 1f) * (t - 1f) * (t - 1f) + 1f;
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : (t - 1f) * (2f * t - 2f) * (2f * t - 2f) + 1f;
-                default:
-                    return -t * (t - 2f);
-            }
-        }
+        OutQuad
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for DOTween's ShortcutExtensions on Transform (the shortcuts the game uses).
+using System;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -21,7 +22,8 @@ namespace DG.Tweening
                 () =>
                 {
                     start = target.eulerAngles;
-                    change = ChangeOfAngles(start, endValue, mode);
+                    change = endValue - start;
+                    change = new Vector3(ShortAngle(change.x), ShortAngle(change.y), ShortAngle(change.z));
                 },
                 e => target.rotation = Quaternion.Euler(start + change * e));
         }
@@ -58,79 +60,41 @@ namespace DG.Tweening
         // Blendable tweens add the change of their own value each frame, so several can act on one transform.
         public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
         {
-            Vector3 done = Vector3.zero;
-            return new Tweener(target, duration,
-                () => done = Vector3.zero,
-                e =>
-                {
-                    Vector3 now = byValue * e;
-                    target.position += now - done;
-                    done = now;
-                });
+            return By(target, byValue, duration, d => target.position += d);
         }
 
         public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
         {
-            Vector3 done = Vector3.zero;
-            return new Tweener(target, duration,
-                () => done = Vector3.zero,
-                e =>
-                {
-                    Vector3 now = byValue * e;
-                    target.localPosition += now - done;
-                    done = now;
-                });
+            return By(target, byValue, duration, d => target.localPosition += d);
         }
 
         public static Tweener DOBlendableScaleBy(this Transform target, Vector3 byValue, float duration)
         {
-            Vector3 done = Vector3.zero;
-            return new Tweener(target, duration,
-                () => done = Vector3.zero,
-                e =>
-                {
-                    Vector3 now = byValue * e;
-                    target.localScale += now - done;
-                    done = now;
-                });
+            return By(target, byValue, duration, d => target.localScale += d);
         }
 
         public static Tweener DOBlendableLocalRotateBy(this Transform target, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast)
         {
+            return By(target, byValue, duration, d => target.localRotation = target.localRotation * Quaternion.Euler(d));
+        }
+
+        private static Tweener By(Transform target, Vector3 byValue, float duration, Action<Vector3> add)
+        {
             Vector3 done = Vector3.zero;
             return new Tweener(target, duration,
                 () => done = Vector3.zero,
                 e =>
                 {
-                    Vector3 now = byValue * e;
-                    target.localRotation = target.localRotation * Quaternion.Euler(now - done);
-                    done = now;
+                    add(byValue * e - done);
+                    done = byValue * e;
                 });
         }
 
         // Fast: each angle takes the short way round (at most 180 degrees).
-        private static Vector3 ChangeOfAngles(Vector3 start, Vector3 end, RotateMode mode)
-        {
-            Vector3 change = end - start;
-            if (mode == RotateMode.Fast)
-            {
-                change = new Vector3(ShortAngle(change.x), ShortAngle(change.y), ShortAngle(change.z));
-            }
-            return change;
-        }
-
         private static float ShortAngle(float angle)
         {
             angle %= 360f;
-            if (angle > 180f)
-            {
-                angle -= 360f;
-            }
-            else if (angle < -180f)
-            {
-                angle += 360f;
-            }
-            return angle;
+            return angle > 180f ? angle - 360f : angle < -180f ? angle + 360f : angle;
         }
     }
 }

@@ -9,16 +9,12 @@ namespace DG.Tweening
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
+        Fast
     }
 
     public abstract class Tween
@@ -27,7 +23,6 @@ namespace DG.Tweening
 
         public object target;
 
-        internal float delay;
         internal float duration;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
@@ -37,44 +32,18 @@ namespace DG.Tweening
         internal bool isSequenced;
         internal bool startupDone;
         internal bool isComplete;
-        internal TweenCallback onStart;
-        internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
 
-        private float _delayElapsed;
         private float _elapsed;
 
         // Length of the tween inside a sequence (its loops; an endless one counts once there).
-        internal float LoopedDuration
-        {
-            get
-            {
-                return duration * (loops < 0 ? 1 : loops);
-            }
-        }
+        internal float LoopedDuration => duration * (loops < 0 ? 1 : loops);
 
-        internal bool TargetGone()
-        {
-            UnityEngine.Object unityObject = target as UnityEngine.Object;
-            return target != null && unityObject == null;
-        }
-
-        internal virtual bool AnyTargetGone()
-        {
-            return TargetGone();
-        }
+        // A Unity object target that was destroyed.
+        internal virtual bool AnyTargetGone() => target != null && target as UnityEngine.Object == null;
 
         internal void Advance(float deltaTime)
         {
-            if (_delayElapsed < delay)
-            {
-                _delayElapsed += deltaTime;
-                if (_delayElapsed < delay)
-                {
-                    return;
-                }
-                deltaTime = _delayElapsed - delay;
-            }
             _elapsed += deltaTime;
             Goto(_elapsed, loops < 0);
         }
@@ -85,10 +54,6 @@ namespace DG.Tweening
             {
                 startupDone = true;
                 Startup();
-                if (onStart != null)
-                {
-                    onStart();
-                }
             }
             float total = endless ? float.PositiveInfinity : LoopedDuration;
             bool completed = elapsed >= total;
@@ -114,17 +79,10 @@ namespace DG.Tweening
                 position = duration - position;
             }
             ApplyAt(position, loop);
-            if (onUpdate != null)
-            {
-                onUpdate();
-            }
             if (completed && !isComplete)
             {
                 isComplete = true;
-                if (onComplete != null)
-                {
-                    onComplete();
-                }
+                onComplete?.Invoke();
             }
         }
 
@@ -138,13 +96,11 @@ namespace DG.Tweening
 
         internal float Eased(float position)
         {
-            return duration > 0f ? EaseCurve.Evaluate(easeType, position / duration) : 1f;
+            float t = duration > 0f ? position / duration : 1f;
+            return easeType == Ease.Linear ? t : -t * (t - 2f);
         }
 
-        internal virtual void MarkKilled()
-        {
-            active = false;
-        }
+        internal virtual void MarkKilled() => active = false;
 
         protected abstract void Startup();
 
@@ -175,15 +131,9 @@ namespace DG.Tweening
             TweenManager.Add(this);
         }
 
-        protected override void Startup()
-        {
-            _startup();
-        }
+        protected override void Startup() => _startup();
 
-        internal override void ApplyAt(float position, int loop)
-        {
-            _apply(Eased(position));
-        }
+        internal override void ApplyAt(float position, int loop) => _apply(Eased(position));
     }
 
     public sealed class Sequence : Tween
@@ -192,35 +142,9 @@ namespace DG.Tweening
         {
             public float Start;
             public Tween Tween;
-
-            public float End
-            {
-                get
-                {
-                    return Start + Tween.LoopedDuration;
-                }
-            }
-        }
-
-        // A callback placed on the sequence's timeline.
-        private sealed class CallbackTween : Tween
-        {
-            internal CallbackTween(TweenCallback callback)
-            {
-                onComplete = callback;
-            }
-
-            protected override void Startup()
-            {
-            }
-
-            internal override void ApplyAt(float position, int loop)
-            {
-            }
         }
 
         private readonly List<Item> _items = new List<Item>();
-        private float _lastStart;
         private float _position;
         private int _loop;
 
@@ -230,37 +154,12 @@ namespace DG.Tweening
             TweenManager.Add(this);
         }
 
-        internal void InsertTween(float atPosition, Tween tween)
+        internal void AppendTween(Tween tween)
         {
             tween.isSequenced = true;
             tween.isPlaying = true;
-            float start = atPosition + tween.delay;
-            tween.delay = 0f;
-            int index = _items.FindLastIndex(i => i.Start <= start) + 1;
-            _items.Insert(index, new Item { Start = start, Tween = tween });
-            _lastStart = atPosition;
-            duration = Math.Max(duration, start + tween.LoopedDuration);
-        }
-
-        internal void AppendTween(Tween tween)
-        {
-            InsertTween(duration, tween);
-        }
-
-        internal void JoinTween(Tween tween)
-        {
-            InsertTween(_lastStart, tween);
-        }
-
-        internal void AddInterval(float interval)
-        {
-            _lastStart = duration;
-            duration += interval;
-        }
-
-        internal void AddCallback(TweenCallback callback)
-        {
-            InsertTween(duration, new CallbackTween(callback));
+            _items.Add(new Item { Start = duration, Tween = tween });
+            duration += tween.LoopedDuration;
         }
 
         internal override bool AnyTargetGone()

@@ -27,24 +27,6 @@ namespace DG.Tweening
             return t.SetLoops(loops);
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            t.delay = delay;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onUpdate = action;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -57,27 +39,9 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence Join(this Sequence s, Tween t)
-        {
-            s.JoinTween(t);
-            return s;
-        }
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            s.InsertTween(atPosition, t);
-            return s;
-        }
-
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
-            s.AddInterval(interval);
-            return s;
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            s.AddCallback(callback);
+            s.duration += interval;
             return s;
         }
     }
@@ -96,9 +60,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            TweenManager.KillTween(t, complete);
-        }
+        public static void Kill(this Tween t, bool complete = false) => TweenManager.KillTween(t, complete);
     }
 }

@@ -5,32 +5,13 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        private readonly string _className;
-
         public AndroidJavaObject(string className, params object[] args)
         {
-            _className = className;
         }
 
-        public void Call(string methodName, params object[] args)
-        {
-            Phone.Call(methodName, args);
-        }
+        public void Call(string methodName, params object[] args) => Phone.Call(methodName, args);
 
-        public T Call<T>(string methodName, params object[] args)
-        {
-            return Convert<T>(Phone.Call(methodName, args));
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Phone.Call(methodName, args);
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            return Convert<T>(Phone.Call(methodName, args));
-        }
+        public T Call<T>(string methodName, params object[] args) => Convert<T>(Phone.Call(methodName, args));
 
         // UnityPlayer.currentActivity is the phone's activity; other static fields are not there.
         public T GetStatic<T>(string fieldName)
@@ -48,15 +29,7 @@ namespace UnityEngine
 
         private static T Convert<T>(object value)
         {
-            if (value == null)
-            {
-                return default(T);
-            }
-            if (value is T)
-            {
-                return (T)value;
-            }
-            return (T)System.Convert.ChangeType(value, typeof(T));
+            return value == null ? default(T) : value is T t ? t : (T)System.Convert.ChangeType(value, typeof(T));
         }
     }
 

@@ -17,10 +17,7 @@ namespace cn.sharesdk.unity3d
 
     public enum ResponseState
     {
-        Begin = 0,
-        Success = 1,
-        Fail = 2,
-        Cancel = 3
+        Success = 1
     }
 
     public class ContentType
@@ -41,35 +38,17 @@ namespace cn.sharesdk.unity3d
             return _fields.TryGetValue(key, out value) && value != null ? value.ToString() : null;
         }
 
-        public void SetText(string text)
-        {
-            _fields["text"] = text;
-        }
+        public void SetText(string text) => _fields["text"] = text;
 
-        public void SetTitle(string title)
-        {
-            _fields["title"] = title;
-        }
+        public void SetTitle(string title) => _fields["title"] = title;
 
-        public void SetUrl(string url)
-        {
-            _fields["url"] = url;
-        }
+        public void SetUrl(string url) => _fields["url"] = url;
 
-        public void SetImagePath(string imagePath)
-        {
-            _fields["imagePath"] = imagePath;
-        }
+        public void SetImagePath(string imagePath) => _fields["imagePath"] = imagePath;
 
-        public void SetImageUrl(string imageUrl)
-        {
-            _fields["imageUrl"] = imageUrl;
-        }
+        public void SetImageUrl(string imageUrl) => _fields["imageUrl"] = imageUrl;
 
-        public void SetShareType(int shareType)
-        {
-            _fields["type"] = shareType;
-        }
+        public void SetShareType(int shareType) => _fields["type"] = shareType;
     }
 
     public class ShareSDK : MonoBehaviour
@@ -100,10 +79,7 @@ namespace cn.sharesdk.unity3d
                     return;
                 }
                 Player.Updated -= answer;
-                if (shareHandler != null)
-                {
-                    shareHandler(reqID, ResponseState.Success, platform, new Hashtable());
-                }
+                shareHandler?.Invoke(reqID, ResponseState.Success, platform, new Hashtable());
             };
             Player.Updated += answer;
             return reqID;

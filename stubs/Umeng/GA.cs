@@ -5,10 +5,7 @@ namespace Umeng
 {
     public class GA
     {
-        public static void Event(string eventId)
-        {
-            Console.WriteLine("[umeng] event " + eventId);
-        }
+        public static void Event(string eventId) => Console.WriteLine("[umeng] event " + eventId);
 
         public static void Event(string eventId, string label)
         {

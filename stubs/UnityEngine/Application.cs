@@ -5,18 +5,6 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
-    }
-
     public enum NetworkReachability
     {
         NotReachable = 0,
@@ -31,12 +19,8 @@ namespace UnityEngine
         private static string _version;
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isPlaying => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>The first ancestor of the current or assembly directory that holds src/Assets.</summary>
+        // The first ancestor of the current or assembly directory that holds src/Assets.
         internal static string RootPath
         {
             get
@@ -83,7 +67,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The player's version: "Version" of StreamingAssets/config.json, as the build's settings would give it.</summary>
+        // The player's version: "Version" of StreamingAssets/config.json, as the build's settings would give it.
         public static string version
         {
             get
@@ -107,10 +91,6 @@ namespace UnityEngine
                 }
                 return _version;
             }
-        }
-
-        public static void Quit()
-        {
         }
     }
 }

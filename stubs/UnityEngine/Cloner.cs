@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (!Object.IsAlive(original))
             {
@@ -49,39 +49,17 @@ namespace UnityEngine
             {
                 if (copy is ISerializationCallbackReceiver receiver)
                 {
-                    try
-                    {
-                        receiver.OnAfterDeserialize();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    SceneGraph.Safe(receiver.OnAfterDeserialize);
                 }
             }
             MarkInScene(clone);
             if (parent != null)
             {
                 SceneGraph.Attach(ct, parent);
-                if (worldPositionStays)
-                {
-                    Vector3 pos = source._transform.position;
-                    Quaternion rot = source._transform.rotation;
-                    ct.position = pos;
-                    ct.rotation = rot;
-                }
             }
             else
             {
                 SceneGraph.Roots.Add(clone);
-            }
-            if (position.HasValue)
-            {
-                ct.position = position.Value;
-            }
-            if (rotation.HasValue)
-            {
-                ct.rotation = rotation.Value;
             }
             if (clone.activeInHierarchy)
             {
@@ -160,7 +138,7 @@ namespace UnityEngine
 
         internal static bool IsStubType(Type t) => t.Assembly == typeof(Object).Assembly;
 
-        /// <summary>The fields Unity keeps for a component: serialized ones for game scripts, all state for engine stand-ins.</summary>
+        // The fields Unity keeps for a component: serialized ones for game scripts, all state for engine stand-ins.
         internal static FieldInfo[] FieldsOf(Type type)
         {
             FieldInfo[] result;

@@ -14,14 +14,7 @@ namespace UnityEngine
     {
         internal readonly float _seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            _seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
+        public WaitForSeconds(float seconds) => _seconds = seconds;
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction
@@ -30,8 +23,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
-        public float progress => 1f;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -40,13 +31,11 @@ namespace UnityEngine
         {
             NextFrame,
             Seconds,
-            EndOfFrame,
             FixedUpdate,
             Other
         }
 
         internal MonoBehaviour Owner;
-        internal IEnumerator Root;
         internal string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal bool Done;
@@ -71,7 +60,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner != null ? owner.name : "") + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            Coroutine co = new Coroutine { Owner = owner, MethodName = methodName };
             co.Stack.Push(routine);
             All.Add(co);
             Step(co);
@@ -123,7 +112,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Resumes the coroutines whose wait of the given kind is over.</summary>
+        // Resumes the coroutines whose wait of the given kind is over.
         internal static void Run(Coroutine.Wait phase)
         {
             foreach (Coroutine co in All.ToArray())
@@ -149,8 +138,6 @@ namespace UnityEngine
         {
             switch (co.WaitKind)
             {
-                case Coroutine.Wait.EndOfFrame:
-                    return phase == Coroutine.Wait.EndOfFrame;
                 case Coroutine.Wait.FixedUpdate:
                     return phase == Coroutine.Wait.FixedUpdate && Time.frameCount > co.YieldFrame;
                 case Coroutine.Wait.Seconds:
@@ -199,10 +186,6 @@ namespace UnityEngine
                 {
                     co.WaitKind = Coroutine.Wait.Seconds;
                     co.ResumeTime = Time.time + w._seconds;
-                }
-                else if (y is WaitForEndOfFrame)
-                {
-                    co.WaitKind = Coroutine.Wait.EndOfFrame;
                 }
                 else if (y is WaitForFixedUpdate)
                 {
@@ -255,11 +238,6 @@ namespace UnityEngine
                 }
             }
             _timers.RemoveAll(t => t.Cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return _timers.Exists(t => !t.Cancelled && t.Owner == (object)owner && (name == null || t.Name == name));
         }
 
         internal static void Run()

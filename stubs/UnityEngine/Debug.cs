@@ -5,16 +5,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
-
         public static void Log(object message) => Write(ToText(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write("WARNING: " + ToText(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write("ERROR: " + ToText(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         public static void LogException(Exception exception)
         {
@@ -25,12 +18,6 @@ namespace UnityEngine
                 where = " (" + first + ")";
             }
             Write("ERROR: " + exception.GetType().Name + ": " + exception.Message + where);
-        }
-
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)

@@ -4,19 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> _components = new List<Component>();
         internal Transform _transform;
         internal bool _activeSelf = true;
         internal bool _inScene;
-        private string _tag = "Untagged";
 
         public GameObject()
             : this("New Game Object")
@@ -26,15 +19,6 @@ namespace UnityEngine
         public GameObject(string name)
             : this(name, true, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components)
-            : this(name, true, Array.Exists(components, t => typeof(RectTransform).IsAssignableFrom(t)))
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool inScene, bool rectTransform)
@@ -70,13 +54,9 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return _tag; }
-            set { _tag = value; }
-        }
+        public string tag { get; set; } = "Untagged";
 
-        public bool CompareTag(string tag) => _tag == tag;
+        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -124,18 +104,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (c.GetType().Name == type && !c._destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -149,15 +117,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return _components.FindAll(c => type.IsInstanceOfType(c) && !c._destroyed).ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -165,35 +125,13 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
-            return list.Count > 0 ? list[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<Component> list = new List<Component>();
             CollectInChildren(this, typeof(T), includeInactive, list);
             return list.ConvertAll(c => (T)(object)c).ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
-            return list.ToArray();
         }
 
         private static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> list)
@@ -215,59 +153,21 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = _transform; (object)t != null; t = t._parent)
-            {
-                if (t._gameObject.activeInHierarchy)
-                {
-                    T c = t._gameObject.GetComponent<T>();
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return default(T);
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
-        {
-            return SceneGraph.AddComponent(this, componentType, true);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
+        public Component AddComponent(Type componentType) => SceneGraph.AddComponent(this, componentType, true);
 
         public void SendMessage(string methodName, object value)
         {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = SceneGraph.SendMessage(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!SceneGraph.SendMessage(this, methodName, value))
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
 
-        public static GameObject Find(string name)
-        {
-            return SceneGraph.Find(name);
-        }
+        public static GameObject Find(string name) => SceneGraph.Find(name);
     }
 }

@@ -3,31 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase
-    {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
-    }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
-        Home = 278,
-        F1 = 282,
-        Menu = 319
+        F1 = 282
     }
 
     public static class Input
@@ -53,31 +32,11 @@ namespace UnityEngine
         private static bool _up;
         private static bool _moved;
         private static Vector2 _position;
-        private static Vector2 _delta;
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition => new Vector3(_position.x, _position.y, 0f);
-
-        public static int touchCount => _pressed || _up ? 1 : 0;
-
-        public static Touch GetTouch(int index)
-        {
-            if (index >= touchCount)
-            {
-                throw new UnityException("Index out of bounds.");
-            }
-            TouchPhase phase = _down ? TouchPhase.Began : _up ? TouchPhase.Ended : _moved ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch
-            {
-                fingerId = 0,
-                position = _position,
-                deltaPosition = _delta,
-                tapCount = 1,
-                phase = phase
-            };
-        }
 
         public static bool GetMouseButton(int button) => button == 0 && _pressed;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
@@ -85,20 +44,15 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => _keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key);
 
-        internal static void Enqueue(Event e)
-        {
-            _queue.Enqueue(e);
-        }
+        internal static void Enqueue(Event e) => _queue.Enqueue(e);
 
-        /// <summary>Takes this frame's input from the queue: at most one press and one release, and not both.</summary>
+        // Takes this frame's input from the queue: at most one press and one release, and not both.
         internal static void NextFrame()
         {
             _down = false;
             _up = false;
             _moved = false;
-            _delta = Vector2.zero;
             _keysUp.Clear();
             foreach (KeyCode k in _keysDown)
             {
@@ -136,7 +90,6 @@ namespace UnityEngine
                     {
                         break;
                     }
-                    _delta = e.Position - _position;
                     _position = e.Position;
                     _moved = true;
                 }

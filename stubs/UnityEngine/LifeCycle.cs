@@ -18,11 +18,10 @@ namespace UnityEngine
         internal MethodInfo OnDestroy;
         internal MethodInfo OnApplicationPause;
         internal MethodInfo OnApplicationFocus;
-        internal MethodInfo OnApplicationQuit;
 
         internal bool Any => Awake != null || OnEnable != null || Start != null || FixedUpdate != null || Update != null
             || LateUpdate != null || OnPostRender != null || OnDisable != null || OnDestroy != null || OnApplicationPause != null
-            || OnApplicationFocus != null || OnApplicationQuit != null;
+            || OnApplicationFocus != null;
     }
 
     internal static class SceneGraph
@@ -55,15 +54,14 @@ namespace UnityEngine
                     OnDisable = FindMethod(type, "OnDisable", 0),
                     OnDestroy = FindMethod(type, "OnDestroy", 0),
                     OnApplicationPause = FindMethod(type, "OnApplicationPause", 1),
-                    OnApplicationFocus = FindMethod(type, "OnApplicationFocus", 1),
-                    OnApplicationQuit = FindMethod(type, "OnApplicationQuit", 0)
+                    OnApplicationFocus = FindMethod(type, "OnApplicationFocus", 1)
                 };
                 _messages[type] = m;
             }
             return m;
         }
 
-        /// <summary>The most derived instance method of that name and parameter count, on any access level (-1: any count).</summary>
+        // The most derived instance method of that name and parameter count, on any access level.
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
             string key = type.AssemblyQualifiedName + ":" + name + ":" + parameterCount;
@@ -76,7 +74,7 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == name && !m.IsGenericMethodDefinition && (parameterCount < 0 || m.GetParameters().Length == parameterCount))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameterCount)
                     {
                         found = m;
                         break;
@@ -108,6 +106,19 @@ namespace UnityEngine
             return null;
         }
 
+        // Runs a callback of the game's: an exception is logged and the frame goes on.
+        internal static void Safe(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         private static bool IsEnabled(Component c) => !(c is Behaviour b) || b._enabled;
 
         internal static Component AddComponent(GameObject go, Type type, bool lifeCycle)
@@ -125,19 +136,9 @@ namespace UnityEngine
                 }
                 return go._transform;
             }
-            if (type.Namespace != null && type.Namespace.StartsWith("UnityEngine.UI"))
+            if (type == typeof(Canvas) || (type.Namespace != null && type.Namespace.StartsWith("UnityEngine.UI")))
             {
                 MakeRect(go);
-            }
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                {
-                    if (required != null && go.GetComponent(required) == null)
-                    {
-                        AddComponent(go, required, lifeCycle);
-                    }
-                }
             }
             GameObject previous = Constructing;
             Constructing = go;
@@ -164,7 +165,7 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Turns the object's Transform into a RectTransform, keeping its place in the hierarchy.</summary>
+        // Turns the object's Transform into a RectTransform, keeping its place in the hierarchy.
         internal static RectTransform MakeRect(GameObject go)
         {
             if (go._transform is RectTransform rt)
@@ -192,7 +193,7 @@ namespace UnityEngine
             return r;
         }
 
-        /// <summary>Awake (once) and OnEnable for a component whose object is active in the scene.</summary>
+        // Awake (once) and OnEnable for a component whose object is active in the scene.
         private static void Wake(Component c)
         {
             if (!c._awoken)
@@ -335,7 +336,7 @@ namespace UnityEngine
 
         private static float Div(float a, float b) => b == 0f ? a : a / b;
 
-        /// <summary>Moves the transform under the parent (or to the scene roots) with no other effect.</summary>
+        // Moves the transform under the parent (or to the scene roots) with no other effect.
         internal static void Attach(Transform child, Transform parent)
         {
             GameObject go = child._gameObject;
@@ -399,7 +400,7 @@ namespace UnityEngine
             }
         }
 
-        private static IEnumerable<GameObject> ActiveTree(GameObject go)
+        internal static IEnumerable<GameObject> ActiveTree(GameObject go)
         {
             if (!go._activeSelf || go._destroyed)
             {

@@ -1,10 +1,6 @@
 // Stand-in for Unity's UnityEngine.Object: identity, Unity's null semantics, Instantiate and Destroy.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-
     public class Object
     {
         private static int _nextId;
@@ -50,16 +46,10 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        /// <summary>Copy made by Instantiate for objects that are not GameObjects or Components.</summary>
-        internal virtual Object CloneAsset()
-        {
-            return (Object)MemberwiseClone();
-        }
+        // Copy made by Instantiate for objects that are not GameObjects or Components.
+        internal virtual Object CloneAsset() => (Object)MemberwiseClone();
 
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t)
         {
@@ -70,47 +60,9 @@ namespace UnityEngine
             SceneGraph.QueueDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
+        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsAlive(obj))
-            {
-                SceneGraph.DestroyNow(obj);
-            }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, position, rotation);
-        }
+        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent);
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -120,35 +72,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in SceneGraph.FindObjects(type))
-            {
-                return o;
-            }
-            return null;
         }
     }
 }

@@ -40,12 +40,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Prefs[key] = (double)value;
-            Save();
-        }
-
         public static void SetString(string key, string value)
         {
             Prefs[key] = value;
@@ -56,12 +50,6 @@ namespace UnityEngine
         {
             JToken v = Prefs[key];
             return v != null && v.Type == JTokenType.Integer ? (int)v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            JToken v = Prefs[key];
-            return v != null && v.Type == JTokenType.Float ? (float)v : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -78,15 +66,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Prefs.RemoveAll();
-            Save();
-        }
-
-        public static void Save()
-        {
-            File.WriteAllText(FilePath, Prefs.ToString(Formatting.Indented));
-        }
+        public static void Save() => File.WriteAllText(FilePath, Prefs.ToString(Formatting.Indented));
     }
 }

@@ -46,17 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                _sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
-            }
-        }
-
         public Vector2 offsetMax
         {
             get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
@@ -80,19 +69,15 @@ namespace UnityEngine
         private Vector2 Size()
         {
             Canvas canvas = (object)_gameObject != null ? _gameObject.GetComponent<Canvas>() : null;
-            if (canvas != null && canvas.isRootCanvas && canvas.renderMode != RenderMode.WorldSpace)
+            if (canvas != null && canvas.isRootCanvas)
             {
-                float s = canvas.scaleFactor == 0f ? 1f : canvas.scaleFactor;
-                return new Vector2(Screen.width / s, Screen.height / s);
+                return new Vector2(Screen.width, Screen.height);
             }
             Vector2 parentSize = ParentRect().size;
             return Vector2.Scale(parentSize, _anchorMax - _anchorMin) + _sizeDelta;
         }
 
-        private Rect ParentRect()
-        {
-            return _parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
-        }
+        private Rect ParentRect() => _parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
 
         private Vector2 AnchorReference()
         {
@@ -107,40 +92,6 @@ namespace UnityEngine
             _anchorMax = other._anchorMax;
             _pivot = other._pivot;
             _sizeDelta = other._sizeDelta;
-        }
-    }
-
-    public static class RectTransformUtility
-    {
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            Vector2 local;
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
-        }
-
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            Vector3 world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, Vector3.Dot(rect.position - cam.transform.position, cam.transform.forward)));
-            localPoint = rect.InverseTransformPoint(world);
-            return true;
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            Vector2 local;
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local);
-            worldPoint = rect.TransformPoint(local);
-            return true;
-        }
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
         }
     }
 }

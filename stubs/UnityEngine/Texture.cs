@@ -8,31 +8,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
-        RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7,
-        DXT1 = 10,
-        DXT5 = 12,
-        RGBA4444 = 13,
-        BGRA32 = 14,
-        ETC_RGB4 = 34,
-        ETC2_RGBA8 = 47
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
+        ARGB32 = 5
     }
 
     public class Texture : Object
@@ -40,10 +17,8 @@ namespace UnityEngine
         internal int _width;
         internal int _height;
 
-        public virtual int width { get { return _width; } set { _width = value; } }
-        public virtual int height { get { return _height; } set { _height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
+        public int width => _width;
+        public int height => _height;
     }
 
     public class Texture2D : Texture
@@ -62,14 +37,9 @@ namespace UnityEngine
             format = textureFormat;
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-            : this(width, height, textureFormat, mipChain)
-        {
-        }
-
         public TextureFormat format { get; private set; }
 
-        /// <summary>Pixels bottom row first, as Unity keeps them; a new texture is white until written.</summary>
+        // Pixels bottom row first, as Unity keeps them; a new texture is white until written.
         private Color[] Pixels
         {
             get
@@ -93,12 +63,9 @@ namespace UnityEngine
             return copy;
         }
 
-        private int Wrap(int v, int size)
+        // Unity's default wrap mode: repeat.
+        private static int Wrap(int v, int size)
         {
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                return Mathf.Clamp(v, 0, size - 1);
-            }
             v %= size;
             return v < 0 ? v + size : v;
         }
@@ -135,33 +102,11 @@ namespace UnityEngine
             }
         }
 
-        public Color[] GetPixels() => (Color[])Pixels.Clone();
-
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(0, 0, _width, _height, colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-                }
-            }
-        }
-
         public void Apply()
         {
         }
 
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
-        {
-        }
-
-        /// <summary>Blank pixels: there is no renderer to read from.</summary>
+        // Blank pixels: there is no renderer to read from.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
             for (int j = 0; j < (int)source.height; j++)
@@ -174,11 +119,6 @@ namespace UnityEngine
         }
 
         public bool LoadImage(byte[] data)
-        {
-            return LoadImage(data, false);
-        }
-
-        public bool LoadImage(byte[] data, bool markNonReadable)
         {
             ImageResult image;
             try
@@ -237,23 +177,6 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth)
-        {
-            _width = width;
-            _height = height;
-            this.depth = depth;
-        }
-
-        public static RenderTexture active { get; set; }
-        public int depth { get; set; }
-
-        public void Release()
-        {
-        }
-    }
-
     public sealed class Sprite : Object
     {
         private Sprite()
@@ -261,24 +184,7 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite
-            {
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit
-            };
-        }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Vectrosity's VectorLine: keeps the line's points and settings; nothing is drawn.
+// Stand-in for Vectrosity's VectorLine: keeps the line's points; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,8 +7,6 @@ namespace Vectrosity
 {
     public enum LineType
     {
-        Continuous,
-        Discrete,
         Points
     }
 
@@ -16,30 +14,17 @@ namespace Vectrosity
     {
         public VectorLine(string name, List<Vector2> points, Texture texture, float width, LineType lineType)
         {
-            this.name = name;
             points2 = points;
-            this.texture = texture;
-            lineWidth = width;
-            this.lineType = lineType;
-            color = Color.white;
         }
-
-        public string name;
 
         public List<Vector2> points2;
 
-        public Texture texture;
-
-        public float lineWidth;
-
-        public LineType lineType;
-
         public Color color;
 
-        // Puts `segments` points (one more for a joined line) on a circle, from `index` on.
+        // Puts `segments` points on a circle, from `index` on (a line of points: none repeats the first).
         public void MakeCircle(Vector2 origin, float radius, int segments, int index)
         {
-            int count = lineType == LineType.Points ? segments : segments + 1;
+            int count = segments;
             while (points2.Count < index + count)
             {
                 points2.Add(Vector2.zero);
@@ -55,9 +40,6 @@ namespace Vectrosity
         {
         }
 
-        public static void Destroy(ref VectorLine line)
-        {
-            line = null;
-        }
+        public static void Destroy(ref VectorLine line) => line = null;
     }
 }

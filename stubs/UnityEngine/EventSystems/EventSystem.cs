@@ -18,14 +18,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool IsPointerOverGameObject()
-        {
-            return PointerInput.Raycast(Input.mousePosition) != null;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return IsPointerOverGameObject();
-        }
+        public bool IsPointerOverGameObject() => PointerInput.Raycast(Input.mousePosition) != null;
     }
 }

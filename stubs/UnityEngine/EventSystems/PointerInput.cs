@@ -36,7 +36,7 @@ namespace UnityEngine.EventSystems
             foreach (GameObject go in Player.ObjectsTopmostFirst())
             {
                 RectTransform rect = go.transform as RectTransform;
-                if (rect != null && TakesRays(go) && RectTransformUtility.RectangleContainsScreenPoint(rect, position))
+                if (rect != null && TakesRays(go) && rect.rect.Contains(rect.InverseTransformPoint(position)))
                 {
                     hit = go;
                     break;
@@ -59,26 +59,7 @@ namespace UnityEngine.EventSystems
             {
                 target |= selectable.enabled;
             }
-            if (!target)
-            {
-                return false;
-            }
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.blocksRaycasts)
-                    {
-                        return false;
-                    }
-                    if (group.ignoreParentGroups)
-                    {
-                        break;
-                    }
-                }
-            }
-            return true;
+            return target;
         }
 
         private static void Process(float deltaTime)
@@ -105,7 +86,6 @@ namespace UnityEngine.EventSystems
             data.position = position;
             data.pressPosition = position;
             data.eligibleForClick = true;
-            data.clickCount = 1;
             GameObject hit = Raycast(position);
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(data));
             data.pointerPress = press ?? GetEventHandler<IPointerClickHandler>(hit);
@@ -193,14 +173,7 @@ namespace UnityEngine.EventSystems
         {
             foreach (T handler in Handlers<T>(go))
             {
-                try
-                {
-                    call(handler);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                SceneGraph.Safe(() => call(handler));
             }
         }
     }

@@ -3,14 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected UIBehaviour()
-        {
-            PointerInput.Hook();
-        }
+        protected UIBehaviour() => PointerInput.Hook();
 
-        public virtual bool IsActive()
-        {
-            return isActiveAndEnabled;
-        }
+        public virtual bool IsActive() => isActiveAndEnabled;
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
@@ -30,29 +29,15 @@ namespace UnityEngine.Events
         }
 
         // Invoke walks a copy: listeners added or removed by a callback take effect next time.
-        protected Delegate[] Listeners()
-        {
-            return _listeners.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
+        protected Delegate[] Listeners() => _listeners.ToArray();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call)
-        {
-            AddDelegate(call);
-        }
+        public void AddListener(UnityAction call) => AddDelegate(call);
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveDelegate(call);
-        }
+        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
 
         public void Invoke()
         {
@@ -66,15 +51,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call)
-        {
-            AddDelegate(call);
-        }
+        public void AddListener(UnityAction<T0> call) => AddDelegate(call);
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
-        }
+        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
 
         public void Invoke(T0 arg0)
         {

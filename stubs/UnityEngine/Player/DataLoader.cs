@@ -10,10 +10,8 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Reads an object file ({ name, active, tag, layer, position, rotation, scale, components, children })
-    /// into a prefab: a GameObject tree outside the scene (no life cycle until instantiated).
-    /// </summary>
+    // Reads an object file ({ name, active, tag, layer, position, rotation, scale, components, children })
+    // into a prefab: a GameObject tree outside the scene (no life cycle until instantiated).
     public static class DataLoader
     {
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
@@ -27,7 +25,7 @@ namespace UnityEngine
             internal readonly HashSet<string> SetFields = new HashSet<string>();
         }
 
-        /// <summary>The prefab in a data file, or null (with an error line) if it is missing or unreadable.</summary>
+        // The prefab in a data file, or null (with an error line) if it is missing or unreadable.
         public static GameObject LoadPrefab(string file)
         {
             JObject data;
@@ -43,7 +41,7 @@ namespace UnityEngine
             return Load(data, file);
         }
 
-        /// <summary>A prefab from an object's JSON; source names the file in error lines and decides UI files (under a "UI" folder).</summary>
+        // A prefab from an object's JSON; source names the file in error lines and decides UI files (under a "UI" folder).
         public static GameObject Load(JObject data, string source)
         {
             Context ctx = new Context { Source = source };
@@ -62,14 +60,7 @@ namespace UnityEngine
             {
                 if (c is ISerializationCallbackReceiver receiver)
                 {
-                    try
-                    {
-                        receiver.OnAfterDeserialize();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    SceneGraph.Safe(receiver.OnAfterDeserialize);
                 }
             }
             return ctx.Root;
@@ -80,7 +71,7 @@ namespace UnityEngine
             Debug.LogError("data file " + ctx.Source + ": " + message);
         }
 
-        /// <summary>A component type by simple or full name over all loaded assemblies, the game's first.</summary>
+        // A component type by simple or full name over all loaded assemblies, the game's first.
         public static Type FindType(string name)
         {
             Type found;
@@ -163,39 +154,13 @@ namespace UnityEngine
             {
                 t._localScale = (Vector3)Convert(o["scale"], typeof(Vector3), ctx);
             }
-            HashSet<Component> required = new HashSet<Component>();
             foreach (KeyValuePair<Type, JObject> entry in entries)
             {
-                Component c;
-                if (typeof(Transform).IsAssignableFrom(entry.Key))
+                Component c = SceneGraph.AddComponent(go, entry.Key, false);
+                if (c != null)
                 {
-                    c = go._transform;
+                    ctx.Entries.Add(new KeyValuePair<Component, JObject>(c, entry.Value));
                 }
-                else
-                {
-                    c = go._components.Find(x => x.GetType() == entry.Key && required.Contains(x));
-                    if (c != null)
-                    {
-                        required.Remove(c);
-                    }
-                    else
-                    {
-                        int count = go._components.Count;
-                        c = SceneGraph.AddComponent(go, entry.Key, false);
-                        if (c == null)
-                        {
-                            continue;
-                        }
-                        for (int i = count; i < go._components.Count; i++)
-                        {
-                            if (go._components[i] != c)
-                            {
-                                required.Add(go._components[i]);
-                            }
-                        }
-                    }
-                }
-                ctx.Entries.Add(new KeyValuePair<Component, JObject>(c, entry.Value));
             }
             foreach (Component c in go._components)
             {
@@ -276,7 +241,7 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Unset serialized fields of a game component, as the editor leaves them: references wired to a child named after the field.</summary>
+        // Unset serialized fields of a game component, as the editor leaves them: references wired to a child named after the field.
         private static void Fill(Component c, Context ctx)
         {
             Type type = c.GetType();
@@ -349,24 +314,19 @@ namespace UnityEngine
             {
                 return existing;
             }
-            if (type.IsAbstract)
-            {
-                return null;
-            }
-            if (IsUiType(type))
-            {
-                SceneGraph.MakeRect(target);
-            }
-            int count = target._components.Count;
-            Component added = SceneGraph.AddComponent(target, type, false);
-            for (int i = count; i < target._components.Count; i++)
-            {
-                ctx.Created.Add(target._components[i]);
-            }
-            return added;
+            return type.IsAbstract ? null : Added(SceneGraph.AddComponent(target, type, false), ctx);
         }
 
-        /// <summary>What Unity gives a serialized field the data leaves unset: "" for strings, empty lists, new plain objects.</summary>
+        private static Component Added(Component c, Context ctx)
+        {
+            if (c != null)
+            {
+                ctx.Created.Add(c);
+            }
+            return c;
+        }
+
+        // What Unity gives a serialized field the data leaves unset: "" for strings, empty lists, new plain objects.
         private static object Empty(Type t, int depth)
         {
             if (t == typeof(string))
@@ -440,10 +400,6 @@ namespace UnityEngine
             if (t == typeof(Vector3))
             {
                 return new Vector3(F(token, 0), F(token, 1), F(token, 2));
-            }
-            if (t == typeof(Vector4))
-            {
-                return new Vector4(F(token, 0), F(token, 1), F(token, 2), F(token, 3));
             }
             if (t == typeof(Quaternion))
             {
@@ -572,12 +528,7 @@ namespace UnityEngine
                 Component c = go.GetComponent(t);
                 if (c == null && !t.IsAbstract)
                 {
-                    int count = go._components.Count;
-                    c = SceneGraph.AddComponent(go, t, false);
-                    for (int i = count; i < go._components.Count; i++)
-                    {
-                        ctx.Created.Add(go._components[i]);
-                    }
+                    c = Added(SceneGraph.AddComponent(go, t, false), ctx);
                 }
                 return c;
             }
@@ -593,15 +544,11 @@ namespace UnityEngine
             throw new FormatException("'" + s + "' can't give a " + t.Name);
         }
 
-        /// <summary>{ "name": "m", "color": [r,g,b,a], "textures": { "_MainTex": "$tex" } }</summary>
+        // { "name": "m", "shader": "s", "textures": { "_MainTex": "$tex" } }
         private static Material MaterialFrom(JObject obj, Context ctx)
         {
             Material m = new Material(Shader.Find(obj["shader"]?.ToString() ?? "Standard"));
             m.name = obj["name"]?.ToString() ?? string.Empty;
-            if (obj["color"] != null)
-            {
-                m.color = (Color)Convert(obj["color"], typeof(Color), ctx);
-            }
             if (obj["textures"] is JObject textures)
             {
                 foreach (JProperty p in textures.Properties())

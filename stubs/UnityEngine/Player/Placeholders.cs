@@ -11,7 +11,7 @@ namespace UnityEngine
         private const int Size = 64;
         private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
-        /// <summary>An asset type: a UnityEngine.Object that is neither a GameObject nor a component.</summary>
+        // An asset type: a UnityEngine.Object that is neither a GameObject nor a component.
         internal static bool IsAsset(Type t)
         {
             return typeof(Object).IsAssignableFrom(t) && t != typeof(Object) && t != typeof(GameObject)

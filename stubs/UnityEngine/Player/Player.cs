@@ -2,19 +2,20 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    /// <summary>Runs the game for the host and the tests; the game's code never calls it.</summary>
+    // Runs the game for the host and the tests; the game's code never calls it.
     public static class Player
     {
         public const float FrameTime = 1f / 30f;
 
-        /// <summary>Called once a frame after LateUpdate with the frame's deltaTime (tween engines hook here).</summary>
+        // Called once a frame after LateUpdate with the frame's deltaTime (tween engines hook here).
         public static event Action<float> Updated;
 
-        /// <summary>One frame: input, Start, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, OnPostRender on cameras, Updated, end of frame, destroys.</summary>
+        // One frame: input, Start, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, OnPostRender on cameras, Updated, destroys.
         public static void Frame()
         {
             Time.Advance(FrameTime);
@@ -31,22 +32,14 @@ namespace UnityEngine
             {
                 foreach (Action<float> hook in Updated.GetInvocationList())
                 {
-                    try
-                    {
-                        hook(Time.deltaTime);
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    SceneGraph.Safe(() => hook(Time.deltaTime));
                 }
             }
-            Coroutines.Run(Coroutine.Wait.EndOfFrame);
             SceneGraph.RunDestroyQueue();
             SceneGraph.Compact();
         }
 
-        /// <summary>Runs whole frames for that much game time (at least one frame).</summary>
+        // Runs whole frames for that much game time (at least one frame).
         public static void Run(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
@@ -66,72 +59,40 @@ namespace UnityEngine
             Input.Enqueue(new Input.Event { Kind = Input.Kind.Move, Position = position });
         }
 
-        public static void PointerUp()
-        {
-            Input.Enqueue(new Input.Event { Kind = Input.Kind.Up });
-        }
+        public static void PointerUp() => Input.Enqueue(new Input.Event { Kind = Input.Kind.Up });
 
-        /// <summary>The phone's back key: Escape down for one frame.</summary>
+        // The phone's back key: Escape down for one frame.
         public static void PressBack()
         {
             Input.Enqueue(new Input.Event { Kind = Input.Kind.Key, Key = KeyCode.Escape });
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus.</summary>
+        // The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus.
         public static void Pause(bool paused)
         {
             SceneGraph.Broadcast(m => m.OnApplicationFocus, new object[] { !paused });
             SceneGraph.Broadcast(m => m.OnApplicationPause, new object[] { paused });
         }
 
-        /// <summary>The scene's root objects in creation order (active or not).</summary>
+        // The scene's root objects in creation order (active or not).
         public static GameObject[] Roots => SceneGraph.Roots.ToArray();
 
-        /// <summary>Active scene objects, topmost first: reverse depth-first order over the roots (root canvases by sorting order).</summary>
+        // Active scene objects, topmost first: reverse depth-first order over the roots, the canvas roots last.
         public static List<GameObject> ObjectsTopmostFirst()
         {
-            List<GameObject> roots = new List<GameObject>(SceneGraph.Roots);
-            List<KeyValuePair<int, GameObject>> ordered = new List<KeyValuePair<int, GameObject>>();
-            for (int i = 0; i < roots.Count; i++)
-            {
-                Canvas canvas = roots[i].GetComponent<Canvas>();
-                ordered.Add(new KeyValuePair<int, GameObject>(canvas != null ? canvas.sortingOrder : int.MinValue, roots[i]));
-            }
             List<GameObject> all = new List<GameObject>();
-            foreach (KeyValuePair<int, GameObject> root in StableSort(ordered))
+            foreach (bool canvas in new[] { false, true })
             {
-                Collect(root.Value, all);
+                foreach (GameObject root in SceneGraph.Roots)
+                {
+                    if ((root.GetComponent<Canvas>() != null) == canvas)
+                    {
+                        all.AddRange(SceneGraph.ActiveTree(root));
+                    }
+                }
             }
             all.Reverse();
             return all;
-        }
-
-        private static List<KeyValuePair<int, GameObject>> StableSort(List<KeyValuePair<int, GameObject>> list)
-        {
-            List<KeyValuePair<int, GameObject>> sorted = new List<KeyValuePair<int, GameObject>>();
-            foreach (KeyValuePair<int, GameObject> item in list)
-            {
-                int i = sorted.Count;
-                while (i > 0 && sorted[i - 1].Key > item.Key)
-                {
-                    i--;
-                }
-                sorted.Insert(i, item);
-            }
-            return sorted;
-        }
-
-        private static void Collect(GameObject go, List<GameObject> all)
-        {
-            if (!go._activeSelf || go._destroyed)
-            {
-                return;
-            }
-            all.Add(go);
-            foreach (Transform child in go._transform._children)
-            {
-                Collect(child._gameObject, all);
-            }
         }
 
         private static string Plain(string name) => name.Replace("(Clone)", string.Empty);
@@ -146,7 +107,7 @@ namespace UnityEngine
             return nameOrPathTail.IndexOf('/') >= 0 && ("/" + Plain(SceneGraph.PathOf(go))).EndsWith("/" + target.TrimStart('/'));
         }
 
-        /// <summary>The topmost active object with that name (or "(Clone)" of it) or whose path ends with that tail.</summary>
+        // The topmost active object with that name (or "(Clone)" of it) or whose path ends with that tail.
         public static GameObject FindObject(string nameOrPathTail)
         {
             foreach (GameObject go in ObjectsTopmostFirst())
@@ -159,10 +120,8 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>
-        /// Clicks the topmost object of that name that (or whose nearest ancestor) takes clicks: Press() on
-        /// buttons and toggles, else the pointer down, up and click handlers. False when nothing takes it.
-        /// </summary>
+        // Clicks the topmost object of that name that (or whose nearest ancestor) takes clicks: Press() on
+        // buttons and toggles, else the pointer down, up and click handlers. False when nothing takes it.
         public static bool Click(string name)
         {
             foreach (GameObject candidate in ObjectsTopmostFirst())
@@ -184,113 +143,44 @@ namespace UnityEngine
 
         private static bool ClickOn(GameObject go, GameObject hit)
         {
-            List<Component> press = new List<Component>();
-            List<KeyValuePair<Component, MethodInfo>> down = new List<KeyValuePair<Component, MethodInfo>>();
-            List<KeyValuePair<Component, MethodInfo>> up = new List<KeyValuePair<Component, MethodInfo>>();
-            List<KeyValuePair<Component, MethodInfo>> click = new List<KeyValuePair<Component, MethodInfo>>();
-            foreach (Component c in go._components.ToArray())
-            {
-                if (c._destroyed || (c is Behaviour b && !b.enabled))
-                {
-                    continue;
-                }
-                MethodInfo pressMethod = c.GetType().GetMethod("Press", BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
-                if (pressMethod != null)
-                {
-                    press.Add(c);
-                    continue;
-                }
-                AddHandler(c, "IPointerDownHandler", "OnPointerDown", down);
-                AddHandler(c, "IPointerUpHandler", "OnPointerUp", up);
-                AddHandler(c, "IPointerClickHandler", "OnPointerClick", click);
-            }
-            if (press.Count == 0 && down.Count == 0 && up.Count == 0 && click.Count == 0)
+            List<Component> live = go._components.FindAll(c => !c._destroyed && !(c is Behaviour b && !b.enabled));
+            List<Component> press = live.FindAll(c => c is Button || c is Toggle);
+            live.RemoveAll(press.Contains);
+            if (press.Count == 0 && !live.Exists(c => c is IPointerDownHandler || c is IPointerUpHandler || c is IPointerClickHandler))
             {
                 return false;
             }
-            object data = PointerData(hit);
-            foreach (KeyValuePair<Component, MethodInfo> h in down)
+            Vector2 p = ScreenPosition(hit);
+            PointerEventData data = new PointerEventData(null) { position = p, pressPosition = p, pointerPress = hit };
+            Handle<IPointerDownHandler>(live, h => h.OnPointerDown(data));
+            Handle<IPointerUpHandler>(live, h => h.OnPointerUp(data));
+            Handle<Component>(press, c =>
             {
-                SceneGraph.Call(h.Key, h.Value, new[] { data });
-            }
-            foreach (KeyValuePair<Component, MethodInfo> h in up)
-            {
-                SceneGraph.Call(h.Key, h.Value, new[] { data });
-            }
-            foreach (Component c in press)
-            {
-                SceneGraph.Call(c, c.GetType().GetMethod("Press", Type.EmptyTypes), null);
-            }
-            foreach (KeyValuePair<Component, MethodInfo> h in click)
-            {
-                SceneGraph.Call(h.Key, h.Value, new[] { data });
-            }
+                if (c is Button b)
+                {
+                    b.Press();
+                }
+                else
+                {
+                    ((Toggle)c).Press();
+                }
+            });
+            Handle<IPointerClickHandler>(live, h => h.OnPointerClick(data));
             return true;
         }
 
-        private static void AddHandler(Component c, string interfaceName, string method, List<KeyValuePair<Component, MethodInfo>> list)
+        private static void Handle<T>(List<Component> components, Action<T> call) where T : class
         {
-            foreach (Type i in c.GetType().GetInterfaces())
+            foreach (Component c in components)
             {
-                if (i.Name == interfaceName)
+                if (c is T handler)
                 {
-                    list.Add(new KeyValuePair<Component, MethodInfo>(c, i.GetMethod(method)));
+                    SceneGraph.Safe(() => call(handler));
                 }
             }
         }
 
-        /// <summary>A PointerEventData (UnityEngine.EventSystems) at the object's place, if that type is loaded.</summary>
-        private static object PointerData(GameObject hit)
-        {
-            Type type = null;
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                type = asm.GetType("UnityEngine.EventSystems.PointerEventData");
-                if (type != null)
-                {
-                    break;
-                }
-            }
-            if (type == null)
-            {
-                return null;
-            }
-            object data = null;
-            foreach (ConstructorInfo ctor in type.GetConstructors())
-            {
-                ParameterInfo[] ps = ctor.GetParameters();
-                data = ctor.Invoke(ps.Length == 0 ? null : new object[ps.Length]);
-                break;
-            }
-            if (data == null)
-            {
-                return null;
-            }
-            Vector3 p = ScreenPosition(hit);
-            Set(data, "position", new Vector2(p.x, p.y));
-            Set(data, "pressPosition", new Vector2(p.x, p.y));
-            Set(data, "pointerPress", hit);
-            Set(data, "pointerEnter", hit);
-            Set(data, "clickCount", 1);
-            return data;
-        }
-
-        private static void Set(object target, string member, object value)
-        {
-            PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public);
-            if (p != null && p.CanWrite && p.PropertyType.IsInstanceOfType(value))
-            {
-                p.SetValue(target, value, null);
-                return;
-            }
-            FieldInfo f = target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public);
-            if (f != null && f.FieldType.IsInstanceOfType(value))
-            {
-                f.SetValue(target, value);
-            }
-        }
-
-        /// <summary>Where the object shows on the screen: UI under a screen-space canvas by its world place, others through the main camera.</summary>
+        // Where the object shows on the screen: UI under a screen-space canvas by its world place, others through the main camera.
         public static Vector3 ScreenPosition(GameObject go)
         {
             if (go._transform is RectTransform)
@@ -301,7 +191,7 @@ namespace UnityEngine
             return cam != null ? cam.WorldToScreenPoint(go._transform.position) : go._transform.position;
         }
 
-        /// <summary>One line: path, active, text, picture and position of the object.</summary>
+        // One line: path, active, text, picture and position of the object.
         public static string Describe(GameObject go)
         {
             if (go == null)
@@ -311,19 +201,18 @@ namespace UnityEngine
             string line = SceneGraph.PathOf(go) + " active=" + (go.activeInHierarchy ? "true" : "false");
             foreach (Component c in go._components)
             {
-                string typeName = c.GetType().Name;
-                if (typeName == "Text" || typeName == "InputField")
+                Type type = c.GetType();
+                if (type == typeof(Text) || type == typeof(InputField))
                 {
-                    line += " text=\"" + Get(c, "text") + "\"";
+                    line += " text=\"" + (c is Text text ? text.text : ((InputField)c).text) + "\"";
                 }
-                else if (typeName == "Image" || typeName == "SpriteRenderer")
+                else if (type == typeof(Image) || type == typeof(SpriteRenderer))
                 {
-                    line += " picture=" + PictureName(Get(c, "sprite") as Sprite);
+                    line += " picture=" + PictureName(c is Image image ? image.sprite : ((SpriteRenderer)c).sprite);
                 }
-                else if (typeName == "RawImage")
+                else if (c is RawImage raw && type == typeof(RawImage))
                 {
-                    Texture tex = Get(c, "texture") as Texture;
-                    line += " picture=" + (tex != null ? tex.name : "none");
+                    line += " picture=" + (raw.texture != null ? raw.texture.name : "none");
                 }
             }
             Vector3 p = go._transform.position;
@@ -337,17 +226,6 @@ namespace UnityEngine
                 return "none";
             }
             return s.name.Length > 0 ? s.name : s.texture != null ? s.texture.name : string.Empty;
-        }
-
-        private static object Get(Component c, string property)
-        {
-            PropertyInfo p = c.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public);
-            if (p != null)
-            {
-                return p.GetValue(c, null);
-            }
-            FieldInfo f = c.GetType().GetField(property, BindingFlags.Instance | BindingFlags.Public);
-            return f?.GetValue(c);
         }
     }
 }

@@ -16,25 +16,16 @@ namespace UnityEngine.UI
         [NonSerialized]
         private UnityEvent _onClick;
 
-        public ButtonClickedEvent onClick
-        {
-            get
-            {
-                return (ButtonClickedEvent)(_onClick ?? (_onClick = new ButtonClickedEvent()));
-            }
-        }
+        public ButtonClickedEvent onClick => (ButtonClickedEvent)(_onClick ?? (_onClick = new ButtonClickedEvent()));
 
         public void Press()
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive())
             {
                 onClick.Invoke();
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Press();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => Press();
     }
 }

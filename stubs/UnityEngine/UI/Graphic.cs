@@ -9,13 +9,7 @@ namespace UnityEngine.UI
 
         public bool raycastTarget = true;
 
-        public RectTransform rectTransform
-        {
-            get
-            {
-                return transform as RectTransform ?? GetComponent<RectTransform>();
-            }
-        }
+        public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
     }
 
     public abstract class MaskableGraphic : Graphic

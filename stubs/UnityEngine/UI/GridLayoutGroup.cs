@@ -10,8 +10,7 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible = 0,
-            FixedColumnCount = 1,
-            FixedRowCount = 2
+            FixedColumnCount = 1
         }
 
         public Vector2 cellSize = new Vector2(100f, 100f);
@@ -22,15 +21,9 @@ namespace UnityEngine.UI
 
         public int constraintCount = 2;
 
-        private void OnEnable()
-        {
-            Player.Updated += CanvasUpdate;
-        }
+        private void OnEnable() => Player.Updated += CanvasUpdate;
 
-        private void OnDisable()
-        {
-            Player.Updated -= CanvasUpdate;
-        }
+        private void OnDisable() => Player.Updated -= CanvasUpdate;
 
         private void CanvasUpdate(float deltaTime)
         {
@@ -68,10 +61,6 @@ namespace UnityEngine.UI
             if (constraint == Constraint.FixedColumnCount)
             {
                 columns = Mathf.Max(1, constraintCount);
-            }
-            else if (constraint == Constraint.FixedRowCount)
-            {
-                columns = Mathf.CeilToInt(children.Count / (float)Mathf.Max(1, constraintCount));
             }
             else if (cellSize.x + spacing.x <= 0f)
             {

@@ -29,21 +29,9 @@ namespace UnityEngine.UI
         [NonSerialized]
         private UnityEvent<string> _onEndEdit;
 
-        public OnChangeEvent onValueChanged
-        {
-            get
-            {
-                return (OnChangeEvent)(_onValueChanged ?? (_onValueChanged = new OnChangeEvent()));
-            }
-        }
+        public OnChangeEvent onValueChanged => (OnChangeEvent)(_onValueChanged ?? (_onValueChanged = new OnChangeEvent()));
 
-        public SubmitEvent onEndEdit
-        {
-            get
-            {
-                return (SubmitEvent)(_onEndEdit ?? (_onEndEdit = new SubmitEvent()));
-            }
-        }
+        public SubmitEvent onEndEdit => (SubmitEvent)(_onEndEdit ?? (_onEndEdit = new SubmitEvent()));
 
         public int caretPosition { get; set; }
 
@@ -73,9 +61,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void MoveTextEnd(bool shift)
-        {
-            caretPosition = _text.Length;
-        }
+        public void MoveTextEnd(bool shift) => caretPosition = _text.Length;
     }
 }

@@ -8,13 +8,6 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType
-        {
-            Unrestricted = 0,
-            Elastic = 1,
-            Clamped = 2
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
@@ -26,10 +19,6 @@ namespace UnityEngine.UI
 
         public bool vertical = true;
 
-        public MovementType movementType = MovementType.Elastic;
-
-        public float elasticity = 0.1f;
-
         [NonSerialized]
         private UnityEvent<Vector2> _onValueChanged;
 
@@ -39,55 +28,23 @@ namespace UnityEngine.UI
         private bool _hasPrevious;
         private Vector2 _previous;
 
-        public ScrollRectEvent onValueChanged
-        {
-            get
-            {
-                return (ScrollRectEvent)(_onValueChanged ?? (_onValueChanged = new ScrollRectEvent()));
-            }
-        }
+        public ScrollRectEvent onValueChanged => (ScrollRectEvent)(_onValueChanged ?? (_onValueChanged = new ScrollRectEvent()));
 
-        public Vector2 normalizedPosition
-        {
-            get
-            {
-                return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
+        public Vector2 normalizedPosition => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
 
         public float horizontalNormalizedPosition
         {
-            get
-            {
-                return GetNormalizedPosition(0);
-            }
-            set
-            {
-                SetNormalizedPosition(value, 0);
-            }
+            get { return GetNormalizedPosition(0); }
+            set { SetNormalizedPosition(value, 0); }
         }
 
         public float verticalNormalizedPosition
         {
-            get
-            {
-                return GetNormalizedPosition(1);
-            }
-            set
-            {
-                SetNormalizedPosition(value, 1);
-            }
+            get { return GetNormalizedPosition(1); }
+            set { SetNormalizedPosition(value, 1); }
         }
 
-        private static float Axis(Vector2 v, int axis)
-        {
-            return axis == 0 ? v.x : v.y;
-        }
+        private static float Axis(Vector2 v, int axis) => axis == 0 ? v.x : v.y;
 
         private Rect ViewRect()
         {
@@ -167,10 +124,6 @@ namespace UnityEngine.UI
         private Vector2 CalculateOffset(Vector2 delta)
         {
             Vector2 offset = Vector2.zero;
-            if (movementType == MovementType.Unrestricted)
-            {
-                return offset;
-            }
             Vector2 min, max;
             ContentBounds(out min, out max);
             Rect view = ViewRect();
@@ -242,30 +195,21 @@ namespace UnityEngine.UI
             }
             Vector2 offset = CalculateOffset(new Vector2(position.x - current.x, position.y - current.y));
             position += offset;
-            if (movementType == MovementType.Elastic)
+            Rect view = ViewRect();
+            if (offset.x != 0f)
             {
-                Rect view = ViewRect();
-                if (offset.x != 0f)
-                {
-                    position.x -= RubberDelta(offset.x, view.width);
-                }
-                if (offset.y != 0f)
-                {
-                    position.y -= RubberDelta(offset.y, view.height);
-                }
+                position.x -= RubberDelta(offset.x, view.width);
+            }
+            if (offset.y != 0f)
+            {
+                position.y -= RubberDelta(offset.y, view.height);
             }
             content.localPosition = new Vector3(position.x, position.y, current.z);
         }
 
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            _dragging = false;
-        }
+        public virtual void OnEndDrag(PointerEventData eventData) => _dragging = false;
 
-        private void OnEnable()
-        {
-            Player.Updated += CanvasUpdate;
-        }
+        private void OnEnable() => Player.Updated += CanvasUpdate;
 
         private void OnDisable()
         {
@@ -290,9 +234,9 @@ namespace UnityEngine.UI
                 Vector2 offset = CalculateOffset(Vector2.zero);
                 if (offset != Vector2.zero)
                 {
-                    if (movementType == MovementType.Elastic && offset.magnitude > 0.5f)
+                    if (offset.magnitude > 0.5f)
                     {
-                        offset *= Mathf.Clamp01(deltaTime / Mathf.Max(elasticity, 0.0001f));
+                        offset *= Mathf.Clamp01(deltaTime / 0.1f);
                     }
                     MoveContent(offset);
                 }

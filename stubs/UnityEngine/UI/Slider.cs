@@ -13,11 +13,7 @@ namespace UnityEngine.UI
 
         public RectTransform handleRect;
 
-        public float minValue = 0f;
-
         public float maxValue = 1f;
-
-        public bool wholeNumbers;
 
         [SerializeField]
         private float _value;
@@ -25,27 +21,17 @@ namespace UnityEngine.UI
         [NonSerialized]
         private UnityEvent<float> _onValueChanged;
 
-        public SliderEvent onValueChanged
-        {
-            get
-            {
-                return (SliderEvent)(_onValueChanged ?? (_onValueChanged = new SliderEvent()));
-            }
-        }
+        public SliderEvent onValueChanged => (SliderEvent)(_onValueChanged ?? (_onValueChanged = new SliderEvent()));
 
         public float value
         {
             get
             {
-                return wholeNumbers ? Mathf.Round(_value) : _value;
+                return _value;
             }
             set
             {
-                float newValue = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers)
-                {
-                    newValue = Mathf.Round(newValue);
-                }
+                float newValue = Mathf.Clamp(value, 0f, maxValue);
                 if (_value == newValue)
                 {
                     return;
@@ -56,13 +42,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public float normalizedValue
-        {
-            get
-            {
-                return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            }
-        }
+        public float normalizedValue => Mathf.Approximately(0f, maxValue) ? 0f : Mathf.InverseLerp(0f, maxValue, value);
 
         // The handle sits across its parent's rect at the normalised value, as Unity's anchors put it.
         private void MoveHandle()
@@ -95,13 +75,7 @@ namespace UnityEngine.UI
         [NonSerialized]
         private UnityEvent<float> _onValueChanged;
 
-        public ScrollEvent onValueChanged
-        {
-            get
-            {
-                return (ScrollEvent)(_onValueChanged ?? (_onValueChanged = new ScrollEvent()));
-            }
-        }
+        public ScrollEvent onValueChanged => (ScrollEvent)(_onValueChanged ?? (_onValueChanged = new ScrollEvent()));
 
         public float value
         {

@@ -6,13 +6,13 @@ namespace UnityEngine.UI
         [SerializeField]
         private string _text = string.Empty;
 
-        public int fontSize = 14;
+        public int fontSize;
 
-        public FontStyle fontStyle = FontStyle.Normal;
+        public FontStyle fontStyle;
 
-        public TextAnchor alignment = TextAnchor.UpperLeft;
+        public TextAnchor alignment;
 
-        public HorizontalWrapMode horizontalOverflow = HorizontalWrapMode.Wrap;
+        public HorizontalWrapMode horizontalOverflow;
 
         public string text
         {

@@ -16,41 +16,17 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool _isOn;
 
-        private ToggleGroup _group;
-
         [NonSerialized]
         private UnityEvent<bool> _onValueChanged;
 
-        public ToggleEvent onValueChanged
-        {
-            get
-            {
-                return (ToggleEvent)(_onValueChanged ?? (_onValueChanged = new ToggleEvent()));
-            }
-        }
+        public ToggleEvent onValueChanged => (ToggleEvent)(_onValueChanged ?? (_onValueChanged = new ToggleEvent()));
 
-        public ToggleGroup group
-        {
-            get
-            {
-                return _group;
-            }
-            set
-            {
-                _group = value;
-            }
-        }
+        public ToggleGroup group { get; set; }
 
         public bool isOn
         {
-            get
-            {
-                return _isOn;
-            }
-            set
-            {
-                Set(value);
-            }
+            get { return _isOn; }
+            set { Set(value); }
         }
 
         private void Set(bool value)
@@ -60,36 +36,28 @@ namespace UnityEngine.UI
                 return;
             }
             _isOn = value;
-            if (_group != null && _group.IsActive() && IsActive())
+            if (group != null && group.IsActive() && IsActive() && (_isOn || !group.AnyTogglesOn(this)))
             {
-                if (_isOn || (!_group.AnyTogglesOn(this) && !_group.allowSwitchOff))
-                {
-                    _isOn = true;
-                    _group.NotifyToggleOn(this);
-                }
+                _isOn = true;
+                group.NotifyToggleOn(this);
             }
             onValueChanged.Invoke(_isOn);
         }
 
         public void Press()
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive())
             {
                 isOn = !isOn;
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Press();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => Press();
     }
 
     // Unity registers toggles with their group; here the group finds the toggles that name it.
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
-
         private IEnumerable<Toggle> Members()
         {
             Transform root = transform;

@@ -57,10 +57,7 @@ namespace UnityEngine.Video
                 return;
             }
             Stop();
-            if (loopPointReached != null)
-            {
-                loopPointReached(this);
-            }
+            loopPointReached?.Invoke(this);
         }
     }
 }
