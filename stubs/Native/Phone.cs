@@ -83,18 +83,7 @@ namespace UnityEngine
 
             string target = args[0];
             string method = args[1];
-            int frame = Time.frameCount;
-            Action<float> answer = null;
-            answer = deltaTime =>
-            {
-                if (Time.frameCount <= frame)
-                {
-                    return;
-                }
-                Player.Updated -= answer;
-                SendMessage(target, method, path);
-            };
-            Player.Updated += answer;
+            Player.NextFrame(() => SendMessage(target, method, path));
         }
 
         private static void SendMessage(string objectName, string method, string value)

@@ -70,18 +70,7 @@ namespace cn.sharesdk.unity3d
             }
             Console.WriteLine(string.Join(" ", parts.ToArray()));
 
-            int frame = Time.frameCount;
-            Action<float> answer = null;
-            answer = deltaTime =>
-            {
-                if (Time.frameCount <= frame)
-                {
-                    return;
-                }
-                Player.Updated -= answer;
-                shareHandler?.Invoke(reqID, ResponseState.Success, platform, new Hashtable());
-            };
-            Player.Updated += answer;
+            Player.NextFrame(() => shareHandler?.Invoke(reqID, ResponseState.Success, platform, new Hashtable()));
             return reqID;
         }
     }

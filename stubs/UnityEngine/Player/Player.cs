@@ -61,6 +61,22 @@ namespace UnityEngine
 
         public static void PointerUp() => Input.Enqueue(new Input.Event { Kind = Input.Kind.Up });
 
+        // Runs the action once in the next frame (how the phone's and the SDKs' answers come back).
+        public static void NextFrame(Action action)
+        {
+            int frame = Time.frameCount;
+            Action<float> hook = null;
+            hook = deltaTime =>
+            {
+                if (Time.frameCount > frame)
+                {
+                    Updated -= hook;
+                    action();
+                }
+            };
+            Updated += hook;
+        }
+
         // The phone's back key: Escape down for one frame.
         public static void PressBack()
         {
